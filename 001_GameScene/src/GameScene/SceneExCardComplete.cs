@@ -1,0 +1,39 @@
+using UnityEngine;
+using User;
+using Common.UI;
+using Common.Utility;
+using WelteNix;
+using Common;
+
+namespace GameScene
+{
+	/// <summary>
+	/// Result screen after a card limit expansion; it shows the current card maximum with three
+	/// digits.
+	/// </summary>
+	class SceneExCardComplete : User.Scene
+	{
+		public SceneExCardComplete(string name, int groupID)
+			: base(name, groupID)
+		{
+		}
+		
+		public override void OnInit()
+		{
+			base.OnInit();
+			Debug.Log("sceneName : " + name);
+			setVisiblePrevButton(true);
+			
+			LayoutNumber m_Remind = new LayoutNumber();
+			m_Remind.type = LayoutNumberBase.NumberType.font_num_015;
+			m_Remind.fontAnchor = LayoutNumberBase.FontAnchor.Left;
+			m_Remind.buildLyt(layout, 3);
+			m_Remind.setPos(365, 362);
+			m_Remind.setPri(30);
+			// The red channel is given directly as 0.5 while green and blue are divided by 255.
+			m_Remind.setcolor(0.5f, 84f / 255f, 3.5f / 255f);
+			m_Remind.setValue(GameDocument.Doc.getCardMax());
+			m_Remind.OnUpdate();
+		}
+	}
+}
