@@ -4,7 +4,6 @@ using System.Data;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using GmCommonLibrary;
 
 namespace WelteNix
 {
