@@ -3,11 +3,9 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Boomlagoon.JSON;
 
 using BattleSystem;
 using GameScene;
-using ObdevioFW;
 using User;
 using User.SQLiteModule.MstDB;
 

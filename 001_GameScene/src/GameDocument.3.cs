@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using User.SQLiteModule.MstDB;
-using User.SQLiteModule.CacheDB;
 using System;
 using System.IO;
 using System.Text;

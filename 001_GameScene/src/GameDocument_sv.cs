@@ -1,23 +1,13 @@
-using NetModule;
-using DebugModule.Check;
-using DownloadSystem;
 using WelteNix;
-using JsonSerialize;
-using ResourceSystem;
-using ResourceSystem.Entry;
-using SceneSystem;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TaskSystem;
-using UILib;
 using UnityEngine;
 using User.SQLiteModule;
 using User.SQLiteModule.BtlDB;
 using User.SQLiteModule.MstDB;
 using User.SQLiteModule.UserDB;
 using User.Utillity;
-using User.ZipEx;
 
 
 class GameDocument_sv : GameDocument

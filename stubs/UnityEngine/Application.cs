@@ -36,10 +36,12 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("[OpenURL] " + url); }
 		public static void Quit() { quitRequested = true; }
 
-		/// Engine scenes are not part of the project: an additive load completes at once.
+		/// Engine scenes are not part of the project: an additive load completes at once, after the
+		/// host has made the objects of that scene the game looks up (Host.AdditiveSceneLoader).
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
 		{
 			Debug.Log("[LoadLevelAdditive] " + levelName);
+			if(Headless.Host.AdditiveSceneLoader != null){ Headless.Host.AdditiveSceneLoader(levelName); }
 			return new AsyncOperation();
 		}
 	}

@@ -14,6 +14,9 @@ namespace UnityEngine.Headless
 
 		internal static void Log(string kind, object message) { LogHandler(kind, message == null ? "Null" : message.ToString()); }
 
+		/// Makes the objects an engine scene holds when the game loads it additively (by scene name).
+		public static Action<string> AdditiveSceneLoader;
+
 		public static string ResourcesPath { get { return Resources.Root; } set { Resources.root = value; } }
 		public static string PersistentDataPath { get { return Application.persistentDataPath; } set { Application.dataPath = value; PlayerPrefs.Reset(); } }
 		public static bool QuitRequested { get { return Application.quitRequested; } }

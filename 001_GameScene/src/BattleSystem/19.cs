@@ -1,11 +1,6 @@
 using System;
 using UnityEngine;
-using GameDataList;
-using GameMessage;
 using WelteNix;
-using SoundSystem;
-using Utage;
-using Norlefen;
 
 namespace BattleSystem {
 	/// <summary>

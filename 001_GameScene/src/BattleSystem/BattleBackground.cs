@@ -3,8 +3,9 @@ using System.Collections.Generic;
 
 using Common;
 using WelteNix;
-using GameDocument;
+using static GameDocument;
 using GameDoc;
+using GameScene;
 
 
 namespace BattleSystem

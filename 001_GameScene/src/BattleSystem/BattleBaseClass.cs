@@ -2,8 +2,9 @@ using UnityEngine;
 
 using Common;
 using WelteNix;
-using GameDocument;
+using static GameDocument;
 using GameDoc;
+using GameScene;
 
 
 namespace BattleSystem

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CyberBattle;
-using KCV.Battle;
 using Task;
 using System;
 

@@ -1,9 +1,4 @@
-using GameDataList;
-using GameMessage;
-using Text;
 using UnityEngine;
-using Utage;
-using Norlefen;
 
 namespace BattleSystem
 {

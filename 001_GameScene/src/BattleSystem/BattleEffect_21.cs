@@ -1,8 +1,4 @@
-using GameDataList;
-using GameMessage;
-using TouchInput;
 using UnityEngine;
-using Norlefen;
 
 namespace BattleSystem
 {

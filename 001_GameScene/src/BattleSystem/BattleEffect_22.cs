@@ -1,9 +1,5 @@
 using System;
-using GameDataList;
-using GameMessage;
-using TouchInput;
 using UnityEngine;
-using Norlefen;
 
 namespace BattleSystem
 {

@@ -1,6 +1,4 @@
 using Task;
-using GameParameter;
-using GameDB;
 using GameScene;
 using WelteNix;
 using System.Collections;

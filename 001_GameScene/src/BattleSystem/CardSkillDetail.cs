@@ -1,9 +1,7 @@
 using UnityEngine;
-using Card;
 using WelteNix;
-using Battle;
 using GameScene;
-using GameDocument;
+using static GameDocument;
 
 namespace BattleSystem {
 	// UIに、カードタッチ時にカード能力を出す

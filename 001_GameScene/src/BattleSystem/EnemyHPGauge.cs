@@ -1,9 +1,8 @@
 using UnityEngine;
 using WelteNix;
 using Task;
-using Battle;
 using Common;
-using GameDocument;
+using static GameDocument;
 
 namespace BattleSystem
 {

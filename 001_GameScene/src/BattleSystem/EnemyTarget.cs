@@ -1,7 +1,6 @@
 using UnityEngine;
 using WelteNix;
 using Task;
-using Battle;
 
 namespace BattleSystem
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameDataDefine;
 using Tutorial;
 
 namespace BattleSystem{

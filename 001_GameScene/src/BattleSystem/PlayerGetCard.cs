@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Runtime.InteropServices;
-using GameDataDefine;
 using WelteNix;
 
 namespace BattleSystem{

@@ -1,8 +1,7 @@
 using UnityEngine;
-using Battle;
 using WelteNix;
 using Common;
-using GameDocument;
+using static GameDocument;
 
 namespace BattleSystem
 {

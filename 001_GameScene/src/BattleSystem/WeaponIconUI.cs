@@ -1,10 +1,8 @@
 using UnityEngine;
 
 using WelteNix;
-using Battle;
 using GameScene;
-using GameDocument;
-using Card;
+using static GameDocument;
 
 namespace BattleSystem {
 // 武器のアイコンを表示している

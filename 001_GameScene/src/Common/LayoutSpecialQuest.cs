@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using WelteNix;
 using User;
-using UI;
 using User.SQLiteModule;
 using User.SQLiteModule.MstDB;
 

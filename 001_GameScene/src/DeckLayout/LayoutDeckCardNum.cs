@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelteNix;
-using GameDefine;
 using Common;
 
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using WelteNix;
-using GameDefine;
 
 using Common;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using GameScene;
 using WelteNix;
 using Common;
-using Unit;
 
 #region デッキアイコンクラス
 namespace DeckLayout

@@ -1,5 +1,3 @@
-using GameDocData;
-using RequestData;
 using Common;
 
 using WelteNix;

@@ -2,7 +2,6 @@ using UnityEngine;
 using User.SQLiteModule;
 using User;
 using Common;
-using Resource;
 using DeckLayout;
 using WelteNix;
 

@@ -64,7 +64,7 @@ class SceneDeckDetail : Scene , GmInputManager.TouchListener
     //===================================================
     //==============================================
     //	パラメータをセットする
-    public static void setCardInfo(int serial, int userid, CardType type) {
+    public static void setCardInfo(int serial, int userid = -1, CardType type = CardType.MyCard) {
         g_cardid_serial = serial;
         g_cardType = type;
         g_userid = userid;

@@ -68,7 +68,7 @@ namespace GameScene
       base_maxlv = GameDocument.Doc.MyCard_getCardMaxLv(BaseCardID_serial);
 
 
-      m_base = new Common.LayoutCardIcon((WelteNix.GmObjUILayout)layout);
+      m_base = new Common.LayoutCardIcon((WelteNix.GmObjLayout)layout);
       int baseCardID = GameDocument.Doc.MyCard_getCardID(BaseCardID_serial);
       int baseCardAttr = GameDocument.Doc.MyCard_getAttribute(BaseCardID_serial);
       int baseCardRarity = GameDocument.Doc.Card_getRarity(baseCardID);
@@ -125,7 +125,7 @@ namespace GameScene
       materialCount = 0;
       for (int i = 0; i < m_icon.Length; i++)
       {
-        m_icon[i] = new Common.LayoutCardIcon((WelteNix.GmObjUILayout)layout);
+        m_icon[i] = new Common.LayoutCardIcon((WelteNix.GmObjLayout)layout);
         int matcardID = cardid[i];
         int attr = GameDocument.Doc.Card_getAttribute(cardid[i]);
 
@@ -205,7 +205,7 @@ namespace GameScene
       af_hp = GameDocument.Doc.Card_getHP(EvolCardID);
       af_attack = GameDocument.Doc.Card_getAttack(EvolCardID);
       af_recovery = GameDocument.Doc.Card_getRecover(EvolCardID);
-      m_evol = new Common.LayoutCardIcon((WelteNix.GmObjUILayout)layout);
+      m_evol = new Common.LayoutCardIcon((WelteNix.GmObjLayout)layout);
       int evolAttr = GameDocument.Doc.Card_getAttribute(EvolCardID);
       // A blocked evolution shows the "?" icon as the result. EvolCardID is also set to 0 here, so
       // later cost checks and the request use 0 as well.

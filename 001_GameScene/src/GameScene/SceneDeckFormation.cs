@@ -1,9 +1,10 @@
 using User;
 using UnityEngine;
 using WelteNix;
-using GameDocument;
+using static GameDocument;
 using Tutorial;
 using Common;
+using SQLiteModule = User.SQLiteModule;
 
 namespace GameScene
 {

@@ -1,20 +1,11 @@
 using UnityEngine;
-using Network;
-using Master;
-using Enemy = Master.Enemy;
-using Reward = Master.Reward;
-using RewardPly = Master.RewardPly;
-using ItemData = Master.ItemData;
 using System;
-using Common.Script;
-using Affair;
 
 using gs = WelteNix;
 using User.SQLiteModule;
 using User;
 using Common;
 using DeckLayout;
-using Resource;
 
 
 namespace GameScene

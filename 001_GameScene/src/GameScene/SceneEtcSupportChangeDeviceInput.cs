@@ -1,9 +1,6 @@
 using WelteNix;
-using Http;
-using blowfish;
 using UnityEngine;
 using Ionic.Zlib;
-using Ionic.Zip;
 
 
 namespace GameScene
@@ -71,7 +68,7 @@ namespace GameScene
 		{
 			// Touch is re-enabled on success and failure alike, so the lower layout is usable
 			// whatever the reply.
-			this.User.Main.getLytLower().touchEnable = true;
+			User.Main.getLytLower().touchEnable = true;
 
 			base.OnWWWSuccess(wwwNo);
 
@@ -90,7 +87,7 @@ namespace GameScene
 		{
 			base.OnWWWFailure(wwwNo, errNo);
 
-			this.User.Main.getLytLower().touchEnable = true;
+			User.Main.getLytLower().touchEnable = true;
 		}
 
 		// ポップアップ終了.

@@ -1,9 +1,6 @@
 using WelteNix;
-using Http;
-using blowfish;
 using UnityEngine;
 using Ionic.Zlib;
-using Ionic.Zip;
 
 namespace GameScene
 {

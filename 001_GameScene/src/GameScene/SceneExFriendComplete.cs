@@ -1,9 +1,7 @@
 using UnityEngine;
 using User;
-using Common.UI;
 using Common.Utility;
 using WelteNix;
-using Common.XMl;
 using Common;
 
 namespace GameScene

@@ -271,13 +271,13 @@ namespace GameScene
 			// Popup 1 is the OK after the empty-inbox or delete message and leaves the scene.
 			if (popupNo == 1)
 			{
-				if (btn.no == (int)POPUP_BTN.OK)
+				if (btn.no == (int)GmScene.POPUP_BTNNO.OK)
 				{
 					Debug.Log("OKが押された");
 					this.prevSceneChange();
 				}
 			}
-			else if (popupNo == 2 && btn.no == (int)POPUP_BTN.YES)
+			else if (popupNo == 2 && btn.no == (int)GmScene.POPUP_BTNNO.YES)
 			{
 				Debug.Log("YESが押された");
 				GameDocument.Doc.Mail_DeleteAll();

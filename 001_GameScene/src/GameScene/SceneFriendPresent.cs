@@ -1,9 +1,6 @@
 using System;
 using System.Text;
 using UnityEngine;
-using GameCore;
-using GameMessage;
-using GameDefine;
 using WelteNix;
 using User;
 using System.Collections;

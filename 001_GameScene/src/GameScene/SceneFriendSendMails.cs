@@ -1,6 +1,3 @@
-using GameCore;
-using GameMessage;
-using GameDefine;
 using WelteNix;
 using User;
 

@@ -5,7 +5,6 @@ using User;
 using Tutorial;
 using User.SQLiteModule;
 using User.SQLiteModule.MstDB;
-using GameDocument.MST;
 
 namespace GameScene
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Common.UI;
 using User;
 using WelteNix;
-using User.Advertisement;
 using EvaGateUtility = Common.Utility.EvaGateUtility;
 using User.Iab;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using EvaGateUtility = Common.Utility.EvaGateUtility;
 
 namespace GameScene
 {

@@ -7,11 +7,12 @@ using System;
 using System.Collections.Generic;
 using WelteNix;
 using User;
-using GameDocument;
+using static GameDocument;
 using Common;
 using Common.Utility;
 using DeckLayout;
 using User.SQLiteModule;
+using UserDB = User.SQLiteModule.UserDB;
 using Tutorial;
 
 namespace GameScene
@@ -592,7 +593,7 @@ namespace GameScene
 							if(GmDefine.CURRENT_SERVER_APP_VERSION > 18){
 								// The table is indexed by the new level. The old formula is
 								// (lv+1)^2*7, so reaching level 4 needs 5*5*7 = 175.
-								next_need_exp = GameDocument.Doc._userLevelList[beforelv];
+								next_need_exp = GameDocument._userLevelList[beforelv];
 							}else{
 								next_need_exp = (beforelv+1)*(beforelv+1)*7;   //次のレベルにあげるのに必要な経験値
 							}						
@@ -825,7 +826,7 @@ namespace GameScene
 			
 			// Popup 2 is the event point popup. Its OK button leads to the reward step.
 			if( popupNo == 2 ){
-			if( btn.no == (int)Gm.ActionNo.BUTTON_A1){
+			if( btn.no == (int)GmScene.POPUP_BTNNO.OK){
 					_changeProc(_proc04);
 					
 			}}

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using RequestData;
-using GameDocData;
-
 using Common;
 
 namespace GameScene
@@ -159,7 +156,7 @@ namespace GameScene
 			if( m_isRequest )
 			{
 				WWWStart( "WWW/Quest/WWW_MissionSpecial", WWWID_MISSION_SPECIAL, false );
-				WelteNix.GmMain.GetBaseLayout().touchEnable = true;
+				GmMain.GetBaseLayout().touchEnable = true;
 				
 				// Menus stay locked until the reply; OnWWWSuccess unlocks them.
 				User.Main.GetLytMain().touchEnable = false;
@@ -175,7 +172,7 @@ namespace GameScene
 		{
 			base.OnWWWSuccess( wwwNo );
 			
-			WelteNix.GmMain.GetBaseLayout().touchEnable = true;
+			GmMain.GetBaseLayout().touchEnable = true;
 			User.Main.GetLytMain().touchEnable = true;
 			User.Main.getLytLower().touchEnable = true;
 			

@@ -35,11 +35,11 @@ namespace GameScene
 			base.OnPreInit();
 			Debug.Log("SceneName : " + this.name);
 
-			this.fadeOutListener = WelteNix.GmMain.GetWhiteFadeListener();
+			this.fadeOutListener = GmMain.GetWhiteFadeListener();
 
 			// 無通信でも画面を制御
-			WelteNix.GmMain.GetSceneManager().WWWSyncFlag = true;
-			WelteNix.GmMain.GetHttpManager().setWWWErrorPopupOpen(true);
+			GmMain.GetSceneManager().WWWSyncFlag = true;
+			GmMain.GetHttpManager().setWWWErrorPopupOpen(true);
 		}
 
 		public override void OnInit() {
@@ -48,7 +48,7 @@ namespace GameScene
 			// opened.
 			int questID = GameDocument.Doc.BatData_getQuestID();
 			int childQuestID = GameDocument.Doc.BatData_getChildQuestID();
-			GameDocument.QuestType questType = GameDocument.Doc.BatData_getQuestType();
+			QuestType questType = GameDocument.Doc.BatData_getQuestType();
 
 			WelteNix.GmObjText questText = (WelteNix.GmObjText)layout.FindObject( "quest_num" );
 			WelteNix.GmObjText	parentQuestText = (WelteNix.GmObjText)layout.FindObject("pque_name");
@@ -352,14 +352,14 @@ namespace GameScene
 			}
 
 			// 通常通信
-			GameDocument.QuestType questType = GameDocument.Doc.BatData_getQuestType();
+			QuestType questType = GameDocument.Doc.BatData_getQuestType();
 			// Any quest type other than Normal or Special is sent as 0.
 			int questTypeNo = 0;
 			switch (questType) {
-				case GameDocument.QuestType.Normal:
+				case QuestType.Normal:
 					questTypeNo = 1;
 					break;
-				case GameDocument.QuestType.Special:
+				case QuestType.Special:
 					questTypeNo = 2;
 					break;
 			}
@@ -370,7 +370,7 @@ namespace GameScene
 			int assistPlayerId = GameDocument.Doc.SupUser_getSelectUserID();
 			// With HTTP disabled for debugging, the local battle data is refreshed and the scene
 			// goes straight to battle without a server request.
-			if( WelteNix.GmMain.debugFlag_httpDisable ){
+			if( GmMain.debugFlag_httpDisable ){
 				GameDocument.Doc.BatData_Update();
 				this.nextScene = "SCENE_BATTLE";
 				return;
@@ -412,8 +412,8 @@ namespace GameScene
 
 				// The scene changes to battle only when BGM is playing. With no current BGM,
 				// nextScene is left unset here.
-				if( WelteNix.GmMain.GetSceneManager().currentBgm != null ){
-					WelteNix.GmMain.GetSceneManager().currentBgm.FadeOut(0.5f);
+				if( GmMain.GetSceneManager().currentBgm != null ){
+					GmMain.GetSceneManager().currentBgm.FadeOut(0.5f);
 					this.nextScene = "SCENE_BATTLE";
 				}
 
@@ -476,7 +476,7 @@ namespace GameScene
 
 			int questID = GameDocument.Doc.BatData_getQuestID();
 			int childQuestID = GameDocument.Doc.BatData_getChildQuestID();
-			GameDocument.QuestType questType = GameDocument.Doc.BatData_getQuestType();
+			QuestType questType = GameDocument.Doc.BatData_getQuestType();
 
 
 			int consumption = GameDocument.Doc.Mission_getEnergy( questType, questID, childQuestID);
@@ -522,7 +522,7 @@ namespace GameScene
 			// the default fade instead of the white fade set in OnPreInit.
 			if( popupNo == 3 && btn.no == 65536 ){
 				this.nextScene = "SCENE_SHOP";
-				WelteNix.GmMain.GetSceneManager().currentScene.fadeOutListener = WelteNix.GmMain.GetDefaultFadeListener();
+				GmMain.GetSceneManager().currentScene.fadeOutListener = GmMain.GetDefaultFadeListener();
 			}
 			return res;
 		}

@@ -1,11 +1,9 @@
 using UnityEngine;
 using Common;
-using Common.UI;
 using Common.Utility;
 using GameScene;
 using WelteNix;
 using User;
-using User.Advertisement;
 
 namespace GameScene
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WelteNix;
 using User;
-using Common.Define.ID.VALUE;
 
 namespace GameScene
 {

@@ -84,7 +84,7 @@ namespace GameScene
 			m_lightstate = 0;
 			m_colorstate = 0;
 			mIsWWWErrorNow = false;
-			GmMain.GetHttpManager().setWWWErrorPopupOpen(isOpen: true);
+			GmMain.GetHttpManager().setWWWErrorPopupOpen(flag: true);
 			m_maintenance.visible = false;
 			// In maintenance only the notice and its server message show; the button is hidden, so
 			// a tap never reaches the start path.
@@ -103,8 +103,8 @@ namespace GameScene
 		public override void OnPreInit()
 		{
 			base.OnPreInit();
-			User.Main.SetVisibleUpper(isVisible: false);
-			User.Main.SetVisibleLower(isVisible: false);
+			User.Main.SetVisibleUpper(visible: false);
+			User.Main.SetVisibleLower(visible: false);
 			User.LayoutLowerMenuEventListener.setNextNo(0);
 			// Fade-in and fade-out both use the white fade; the branch for the previous scene
 			// assigns the same listener again.
@@ -114,7 +114,7 @@ namespace GameScene
 			{
 				fadeInListener = GmMain.GetWhiteFadeListener();
 			}
-			TapSE = new GmObjSound("OK", "Audio/se_sys/A5_01013", null, scrollOut: false, GmObjSound.SOUND_TYPE.SE);
+			TapSE = new GmObjSound("OK", "Audio/se_sys/A5_01013", null, isloop: false, GmObjSound.SOUND_TYPE.SE);
 			// The tap sound is added to the layout, so it must be created after OnPreWWW has built
 			// m_lyt.
 			m_lyt.AddObject(TapSE);
@@ -133,10 +133,10 @@ namespace GameScene
 			{
 			// Request 1 and 2 failures re-run the matching SceneLogo2 request with errors shown.
 			case 1:
-				SceneLogo2.WWW_IDCheck_RUN(status: true, isShowError: true);
+				SceneLogo2.WWW_IDCheck_RUN(sync: true, popupOpenFlag: true);
 				break;
 			case 2:
-				SceneLogo2.WWW_GetUserAll_RUN(status: true, isShowError: true);
+				SceneLogo2.WWW_GetUserAll_RUN(sync: true, popupOpenFlag: true);
 				break;
 			case 100:
 				// Clearing the flag lets the next tap in maintenance send the ticker check again.
@@ -163,11 +163,11 @@ namespace GameScene
 			// the copy is added first so the red text stays on top.
 			if (GmMain.gGmMain.DomainName == GmDefine.HttpEntryPoint.Staging)
 			{
-				GmObjText gmObjText = new GmObjText("20000", "開発環境", m_lyt.layer, 20, 10f, 0f, 200f, 25f, 25f, GmObjDraw.ANCHOR.TOP_LEFT, GmObjText.ALIGN.LEFT, usingLight: true, usingShadow: true, usingOutLine: false);
+				GmObjText gmObjText = new GmObjText("20000", "開発環境", m_lyt.layer, 20, 10f, 0f, 200f, 25f, 25f, GmObjDraw.ANCHOR.TOP_LEFT, GmObjText.ALIGN.LEFT, visible: true, isLoadClipping: true, isBindObject: false);
 				gmObjText.colorB = 0f;
 				gmObjText.colorG = 0f;
 				gmObjText.colorR = 1f;
-				GmObjText gmObjText2 = new GmObjText("20000", "開発環境", m_lyt.layer, 19, gmObjText.posX + 1f, gmObjText.posY + 1f, 200f, 25f, 25f, GmObjDraw.ANCHOR.TOP_LEFT, GmObjText.ALIGN.LEFT, usingLight: true, usingShadow: false, usingOutLine: false);
+				GmObjText gmObjText2 = new GmObjText("20000", "開発環境", m_lyt.layer, 19, gmObjText.posX + 1f, gmObjText.posY + 1f, 200f, 25f, 25f, GmObjDraw.ANCHOR.TOP_LEFT, GmObjText.ALIGN.LEFT, visible: true, isLoadClipping: false, isBindObject: false);
 				gmObjText2.colorB = 1f;
 				gmObjText2.colorG = 1f;
 				gmObjText2.colorR = 1f;
@@ -398,7 +398,7 @@ namespace GameScene
 			{
 				// The indicator is built only once, so repeated calls do not stack sprites.
 				GmMain.GetSceneManager().WWWSyncFlag = true;
-				GmMain.GetHttpManager().setWWWErrorPopupOpen(isOpen: true);
+				GmMain.GetHttpManager().setWWWErrorPopupOpen(flag: true);
 				indicator = GmSceneManager.BuildIndicatorSprite();
 				GmMain.GetBaseLayout().AddObject(indicator);
 			}

@@ -1,14 +1,10 @@
-using GameDocument;
+using static GameDocument;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Common;
-using Common.Play;
 using WelteNix;
-using Data;
-using Common.Glitter;
 using Common.Utility;
 using GameDoc;
-using Network;
 using User;
 
 namespace GameScene

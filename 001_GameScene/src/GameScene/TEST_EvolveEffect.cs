@@ -3,7 +3,6 @@ using UnityEngine;
 using WelteNix;
 using Common.Utility;
 using Animation;
-using Def;
 
 namespace GameScene
 {

@@ -5,6 +5,7 @@ using User;
 using Common.Utility;
 using DeckLayout;
 using User.SQLiteModule;
+using UserDB = User.SQLiteModule.UserDB;
 
 namespace GameScene
 {

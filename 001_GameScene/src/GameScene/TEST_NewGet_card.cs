@@ -1,6 +1,5 @@
 using UnityEngine;
 using User;
-using Common.UI;
 using Common.Utility;
 using WelteNix;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using WelteNix;
 using Common.Utility;
 using Animation;
-using Def;
 using User.SQLiteModule;
 
 namespace GameScene

@@ -1,5 +1,3 @@
-using RequestData;
-using GameDocData;
 using Common;
 
 namespace GameScene

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using WelteNix;
-using Common.Define.ID.VALUE;
 
 
 namespace GameScene

@@ -1,12 +1,7 @@
 using UnityEngine;
 using System;
-using gPlaC;
-using GmFlwSystem;
 using WelteNix;
-using GmUtility;
-using User.Sound;
 using User.Iab;
-using BundleLoader;
 using GameScene;
 
 namespace User

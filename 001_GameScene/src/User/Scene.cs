@@ -1,8 +1,6 @@
 using System.Collections;
 using User.Utillity;
 using WelteNix;
-using GmSound;
-using Gm.GcaLib;
 using User.SQLiteModule;
 using User.SQLiteModule.MstDB;
 using User.SQLiteModule.UserDB;
@@ -49,7 +47,7 @@ namespace User
 		private GmObjSprite m_titleBgPlate;
 		private GmObjSprite m_titleText;
 		private GmObjText   m_title_font_text;
-		private User.Common.DialogCardOver m_cardOver;
+		private global::Common.DialogCardOver m_cardOver;
 
 		public static AnchorScene gAnchorScene { get; set; }
 
@@ -378,7 +376,7 @@ namespace User
 			m_state				= STATE.INIT;
 			m_stateNext			= STATE.INIT;
 			m_isfirst			= false;
-			m_cardOver			= new User.Common.DialogCardOver ();
+			m_cardOver			= new global::Common.DialogCardOver ();
 			m_cardOver.touchCallback = OnTouchCardOverDialog;
 			m_title             = null;
 			m_backBtn           = null;

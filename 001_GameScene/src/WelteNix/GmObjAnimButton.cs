@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Reflection;
 using UnityEngine;
-using Ionic.Zip;
 
 
 namespace WelteNix

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using WelteNix.Animation;
+using Animation;
 
 namespace WelteNix
 {

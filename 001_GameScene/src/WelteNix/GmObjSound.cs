@@ -335,7 +335,7 @@ namespace WelteNix
 		//------------------------------------------------------------
 		/*!	@brief		再生
 		 */
-		public void Play( bool force )
+		public void Play( bool force = true )
 		{
 			if(force)
 			{
@@ -368,7 +368,7 @@ namespace WelteNix
 		/*!	@brief		フェードイン
 			@param		[in] fadeTime		フェードの時間
 		 */
-		public void FadeIn( float fadeTime )
+		public void FadeIn( float fadeTime = 0f )
 		{
 			mFadeType		= FADE_TYPE.IN;
 			// A fade time of zero selects the default fade time. Any other value, including a

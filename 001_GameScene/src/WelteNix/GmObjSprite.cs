@@ -199,7 +199,7 @@ namespace WelteNix
     /// <summary>
     /// コンストラクタ
     /// </summary>
-    public GmObjSprite(string ID, string filename, string url, int _animNo, LAYER layer, int pri, float posX, float posY, float width, float height, ANCHOR anchor, float _alpha, bool visible, float texW, float texH, bool isLoadClipping, bool isBindObjectOnHierarychy = false)
+    public GmObjSprite(string ID, string filename, string url, int _animNo, LAYER layer, int pri, float posX = 0f, float posY = 0f, float width = 0f, float height = 0f, ANCHOR anchor = ANCHOR.TEXTURE_OFFSET, float _alpha = 1f, bool visible = true, float texW = 0f, float texH = 0f, bool isLoadClipping = false, bool isBindObjectOnHierarychy = false)
       : base(ID, layer, pri, posX, posY, width, height, visible)
     {
       // The static pool is created by the first sprite constructed. ReleaseResourcesPool assumes

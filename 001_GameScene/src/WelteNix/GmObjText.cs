@@ -51,8 +51,8 @@ namespace WelteNix
             float size,
             GmObjDraw.ANCHOR anchor,
             ALIGN align,
-            bool visible,
-            bool isLoadClipping,
+            bool visible = true,
+            bool isLoadClipping = false,
             bool isBindObject = false)
             : base(ID, layer, pri, posX, posY, w, h, visible)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Reflection;
 using UnityEngine;
-using Ionic.Zip;
 
 
 namespace WelteNix
@@ -49,7 +48,7 @@ namespace WelteNix
 		private float mBackUpA;
 
 		// ----------コンストラクタ----------
-		public GmObjUIButton(string ID, string filename, string url, int animNo, GmObjDraw.LAYER layer, int pri, float posX, float posY, float width, float height, GmObjDraw.ANCHOR anchor, float _alpha, bool visible, object onEventCallbaclObj, string onTapCallbackMethodName, string onLongTouchCallbackMethodName, string touchBeganCallbackMethodName, string _nextSceneName, float texW, float texH, bool isLoadForce)
+		public GmObjUIButton(string ID, string filename, string url, int animNo, GmObjDraw.LAYER layer, int pri, float posX, float posY, float width, float height, GmObjDraw.ANCHOR anchor, float _alpha, bool visible, object onEventCallbaclObj, string onTapCallbackMethodName, string onLongTouchCallbackMethodName, string touchBeganCallbackMethodName, string _nextSceneName = null, float texW = 0f, float texH = 0f, bool isLoadForce = false)
 			:base(ID, filename, url, animNo, layer, pri, posX, posY, width, height, anchor, _alpha, visible, texW, texH, isLoadForce, (false))
 		{
 			mIsTap = false;

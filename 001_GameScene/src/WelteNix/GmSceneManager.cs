@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Security;
 using System.Collections;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 using WelteNix;
 

@@ -96,7 +96,7 @@ namespace WelteNix
 			return null;
 		}
 
-		public object LoadFile( string filename, object callbackObject, int groupID )
+		public object LoadFile( string filename, object callbackObject = null, int groupID = 0 )
 		{
 			return LoadFile( filename, null, callbackObject, groupID );
 		}

@@ -24,7 +24,7 @@ namespace Common.Utility
 		/// <summary>
 		/// コンストラクタ.
 		/// </summary>
-		public GlitterEffect( int digit_count, bool glit_type )
+		public GlitterEffect( int digit_count, bool glit_type = false )
 		{
 			// Must not exceed the number of sprites named objname0, objname1 and so on in the
 			// layout, or FindObject gives null.
