@@ -313,6 +313,7 @@ public partial class GameDocument {
         public enum EnemyType
         {
             Angel = 0,
+            Enemy = 0,  // 使徒(Angel)の別名：HPゲージ側の呼び名
             ATField = 1
         }
 

@@ -55,6 +55,14 @@ namespace BattleSystem
 		DebugMode           = 14,
 		TO_ENEMY_ATTACK     = 15,
 		}
+	/// <summary>
+	/// Role of a deck card in battle, as stored in BattleDeckInfo.cardtype (server CardType).
+	/// </summary>
+	public enum BattleCardType {
+		NONE                = 0,
+		LEADER              = 1,
+		AID                 = 2,
+	}
 }
 namespace GameScene {
 //戦闘処理内のステート識別子
