@@ -161,7 +161,7 @@ public class Ticker
 		{
 			return 21;
 		}
-		else if (sceneName == "SCENE_GACHA" && SceneGacha.gachaType == GachaType.Charge)
+		else if (sceneName == "SCENE_GACHA" && SceneGacha.gachaType == GachaType.Event)
 		{
 			return 22;
 		}

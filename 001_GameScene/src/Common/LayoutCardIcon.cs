@@ -29,6 +29,10 @@ namespace Common
       New     = 0x000080,
       Fav     = 0x000100,
 			Buff    = 0x000200,
+      // Presets per screen
+      Mini    = 0x000000,                           // friend request (search): the card alone
+      e_DECK  = NumLv | NumCo,                      // deck formation: level and cost
+      Card    = NumLv | NumChk | Use | New | Fav,   // card box: level, checks, in use, new, favourite
     }
 
     protected DeckCardIcon           m_iconPrefab;

@@ -21,6 +21,7 @@ namespace Common
 			New = 0x80,			//!< Newアイコン
 			Fav = 0x100,		//!< お気に入りアイコン
 			Buff = 0x200,		//!< バフアイコン
+			Card = NumLv | NumChk | Use | New | Fav,	//!< カードボックス
 		}
 		
 		

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using User;
 using User.SQLiteModule;
+using UserDB = User.SQLiteModule.UserDB;
 using WelteNix;
 
 using Tutorial;
@@ -134,7 +135,7 @@ namespace GameScene
                 bool enable=true;
                 // Only Normal quests stop at the first uncleared mission; every other type goes on
                 // through the whole list.
-                if(this.m_questType==QuestType.Event)
+                if(this.m_questType==QuestType.Special)
                 {
                     enable = false;
                 }

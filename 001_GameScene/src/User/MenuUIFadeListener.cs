@@ -33,13 +33,13 @@ namespace User
             m_openBtnAnim = new GmObjAnimDefault.PlayAnimData();
             // Over frames 0 to 5 the Y scale goes from 0 to 1 along a sine curve. totalFrame has
             // to match that frame span.
-            m_openBtnAnim.addMotionData(GmObjAnimDefault.MOTION_ID.SCALE_Y,
+            m_openBtnAnim.addMotionData((int)GmObjAnimDefault.MotionTask.ANIM_PARAMETER.SCALE_Y,
                     new GmObjAnimDefault.MotionTask(0f, 5f, 0f, 1f, GmObjAnimDefault.MotionTask.MOVE_TYPE.SIN));
             m_openBtnAnim.totalFrame = 5f;
 
             //ボタンアニメーション
             m_closeBtnAnim = new GmObjAnimDefault.PlayAnimData();
-            m_closeBtnAnim.addMotionData(GmObjAnimDefault.MOTION_ID.SCALE_Y,
+            m_closeBtnAnim.addMotionData((int)GmObjAnimDefault.MotionTask.ANIM_PARAMETER.SCALE_Y,
                     new GmObjAnimDefault.MotionTask(0f, 5f, 1f, 0f, GmObjAnimDefault.MotionTask.MOVE_TYPE.SIN));
             m_closeBtnAnim.totalFrame = 5f;
 
@@ -47,13 +47,13 @@ namespace User
             //OPEN
             m_openImageAnim = new GmObjAnimDefault.PlayAnimData();
             // Alpha is set on a 0 to 255 scale, not 0 to 1.
-            m_openImageAnim.addMotionData(GmObjAnimDefault.MOTION_ID.COLOR_ALPHA,
+            m_openImageAnim.addMotionData((int)GmObjAnimDefault.MotionTask.ANIM_PARAMETER.ALPHA,
                     new GmObjAnimDefault.MotionTask(0f, 5f, 0f, 255f, GmObjAnimDefault.MotionTask.MOVE_TYPE.SIN));
             m_openImageAnim.totalFrame = 5f;
 
             //CLOSE
             m_closeImageAnim = new GmObjAnimDefault.PlayAnimData();
-            m_closeImageAnim.addMotionData(GmObjAnimDefault.MOTION_ID.COLOR_ALPHA,
+            m_closeImageAnim.addMotionData((int)GmObjAnimDefault.MotionTask.ANIM_PARAMETER.ALPHA,
                     new GmObjAnimDefault.MotionTask(0f, 5f, 255f, 0f, GmObjAnimDefault.MotionTask.MOVE_TYPE.SIN));
             m_closeImageAnim.totalFrame = 5f;
         }

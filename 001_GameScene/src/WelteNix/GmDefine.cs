@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 // ADDING_PRESENT_CLIENT_CODE START #
-using GmSound;
 // ADDING_PRESENT_CLIENT_CODE END #
 // CRYPT_CODE START #
 using System.Security.Cryptography;
@@ -63,6 +62,11 @@ namespace WelteNix
         // USER_LOGIN REACHED (0-1)
         // サーバー問い合わせ後ゲーム利用フラグ
         public static int RESULT_LOGIN_FLAG = 0;
+        // Values the client puts in RESULT_LOGIN_FLAG (the server sends 0 or 1); above 0 logs in
+        public enum ELoginState
+        {
+            updateData = 2,
+        }
         // アセットバージョン
         public static int ASSET_VERSION = 0;
         // DOWNLOD_CODE END #

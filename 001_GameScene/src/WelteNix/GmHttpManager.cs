@@ -31,6 +31,13 @@ namespace WelteNix
 
 		// 無限リトライ
 		public const int RETRY_INFINITY = -1;
+
+		// サーバーエラー番号(error.no、0=エラーなし)
+		public enum ERROR
+		{
+			NO_INTERNET = 1,			// 通信できなかった(再送する)
+			INVALID_ARGUMENT = 2,		// 不正な引数(再送しない)
+		}
 		
 		// httpタイプ
 		public enum HTTP_TYPE
