@@ -165,16 +165,20 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// The folder set by the host, else the first "001_GameScene/Resources" above the working folder.
+		/// The folder set by the host, else the first "001_GameScene/Resources" above the working
+		/// folder or above the program.
 		internal static string Root
 		{
 			get
 			{
 				if(root != null){ return root; }
-				for(string d = Directory.GetCurrentDirectory(); d != null; d = Path.GetDirectoryName(d))
+				foreach(string start in new[] { Directory.GetCurrentDirectory(), AppDomain.CurrentDomain.BaseDirectory })
 				{
-					string r = Path.Combine(d, "001_GameScene", "Resources");
-					if(Directory.Exists(r)){ return root = r; }
+					for(string d = start; d != null; d = Path.GetDirectoryName(d))
+					{
+						string r = Path.Combine(d, "001_GameScene", "Resources");
+						if(Directory.Exists(r)){ return root = r; }
+					}
 				}
 				return root = Path.Combine(Directory.GetCurrentDirectory(), "Resources");
 			}

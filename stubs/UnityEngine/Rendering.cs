@@ -48,7 +48,14 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public Material material { get; set; }
+		Material mMaterial;
+
+		/// As in the engine, a renderer always has a material to read or tint.
+		public Material material
+		{
+			get { return mMaterial ?? (mMaterial = new Material(Shader.Find("Diffuse"))); }
+			set { mMaterial = value; }
+		}
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public bool enabled { get; set; } = true;
 		public bool castShadows { get; set; }

@@ -1,0 +1,382 @@
+// Stand-in for the game's server: what each request file of the client gets back. The master data
+// set (master.json beside the program: the client's mst_* tables and the server's own enemies,
+// battles and rules) is read once; each user's tables are kept in the state file and updated from
+// what the client sends.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using LitJson;
+
+namespace GameServer
+{
+	public class Game
+	{
+		public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+		/// Error numbers the client shows in its error popup.
+		public const int ErrorNgWord = 1, ErrorNoUser = 2;
+
+		public class Answer
+		{
+			public JsonData result = Obj();
+			public int errorNo;
+			public string errorMessage;
+			public int login;
+		}
+
+		readonly string statePath;
+		readonly JsonData master;
+		readonly JsonData state;
+		readonly Random random = new Random();
+
+		public Game(string statePath)
+		{
+			this.statePath = statePath;
+			string dir = Path.GetDirectoryName(typeof(Game).Assembly.Location);
+			master = JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "master.json"), Encoding.UTF8));
+			state = File.Exists(statePath) ? JsonMapper.ToObject(File.ReadAllText(statePath, Encoding.UTF8)) : NewState();
+		}
+
+		static JsonData NewState()
+		{
+			JsonData s = new JsonData();
+			s["next_user_id"] = 1;
+			s["users"] = Obj();
+			return s;
+		}
+
+		/// The answer to one request file (by its url), or null when there is no such request.
+		public Answer Handle(string path, Dictionary<string, string> form, JsonData json)
+		{
+			lock(state)
+			{
+				Answer a = new Answer();
+				switch(path)
+				{
+				case "System/IDCheck": IdCheck(a, form); break;
+				case "System/IDRegister": Register(a, form); break;
+				case "System/IsNgWord": NgWord(a, form); break;
+				case "System/GetUserAll": UserAll(a, form); break;
+				case "System/Update": MasterAll(a); break;
+				case "Login/Login": Login(a, form); break;
+				case "Common/GetTicker": a.result["mst_ticker"] = master["mst_ticker"]; break;
+				case "Tutorial/NextTutorialBattle": TutorialBattle(a, form); break;
+				default: return null;
+				}
+				Save();
+				return a;
+			}
+		}
+
+		/// The master data version every answer reports; a client with an older one downloads the
+		/// files of version.php.
+		public int DataVersion { get { return (int)master["data_version"]; } }
+
+		/// The data files: version.php lists them (the version first), master.bin is the master
+		/// database the client opens.
+		public byte[] Asset(string file)
+		{
+			lock(state)
+			{
+				if(file == "version.php"){ return Encoding.UTF8.GetBytes(DataVersion + "\n" + MasterFile + "\n"); }
+				return file == MasterFile ? MasterDatabase.Build(master) : null;
+			}
+		}
+
+		public const string MasterFile = "master.bin";
+
+		void IdCheck(Answer a, Dictionary<string, string> form)
+		{
+			int id = Int(form, "user_id");
+			a.result["userId"] = id;
+			a.result["exist"] = User(id) != null ? 1 : 0;
+		}
+
+		void NgWord(Answer a, Dictionary<string, string> form)
+		{
+			string word = form.ContainsKey("word") ? form["word"] : "";
+			foreach(JsonData ng in master["ng_words"])
+			{
+				if(word.IndexOf((string)ng, StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					Fail(a, ErrorNgWord, "その名前は使えません");
+					return;
+				}
+			}
+			a.result["checked"] = 1;
+		}
+
+		/// A new user: ids, the starter card chosen (and the first cards of the deck), six decks,
+		/// the tutorial at its start.
+		void Register(Answer a, Dictionary<string, string> form)
+		{
+			int id = (int)state["next_user_id"];
+			state["next_user_id"] = id + 1;
+			int customId = random.Next(100000000, 999999999);
+			string secretId = new string(Enumerable.Range(0, 10).Select(_ => "abcdefghijkmnpqrstuvwxyz23456789"[random.Next(32)]).ToArray());
+
+			JsonData u = Obj();
+			u["customId"] = customId;
+			u["secretId"] = secretId;
+			JsonData data = Obj();
+			data["UserID"] = id;
+			data["UserName"] = form.ContainsKey("user_name") ? form["user_name"] : "";
+			foreach(string key in master["new_user"].Keys){ data[key] = master["new_user"][key]; }
+			data["Stamina"] = data["StaminaMax"];
+			data["StaminaDt"] = Now();
+			data["LoginDt"] = Now();
+			data["ActiveDeckID"] = 1;
+			data["InitEvaNo"] = Int(form, "eva_no");
+			data["TutorialClear"] = 0;
+			data["TutorialNum"] = 0;
+			u["user_data"] = data;
+
+			string evaNo = Int(form, "eva_no").ToString();
+			List<int> cardIds = new List<int> { master["starter_cards"].Keys.Contains(evaNo) ? (int)master["starter_cards"][evaNo] : 130 };
+			foreach(JsonData c in master["starter_deck"]){ cardIds.Add((int)c); }
+			JsonData cards = Arr(), collection = Arr();
+			int serial = id * 1000;
+			foreach(int cardId in cardIds)
+			{
+				JsonData mst = Master("mst_card", "CardID", cardId);
+				JsonData c = Obj();
+				c["CardSerial"] = ++serial;
+				c["CardID"] = cardId;
+				c["Lv"] = 1;
+				c["Hp"] = mst["hp"];
+				c["Exp"] = 0;
+				c["SkillLv"] = 1;
+				c["Attackpoint"] = mst["Attackpoint"];
+				c["Recovery"] = mst["Recovery"];
+				c["Bookmark"] = 0;
+				cards.Add(c);
+				if(!collection.Cast<JsonData>().Any(r => (int)r["CardID"] == cardId)){ collection.Add(Row("CardID", cardId)); }
+			}
+			u["user_card"] = cards;
+			u["user_card_collection"] = collection;
+			u["next_card_serial"] = serial + 1;
+			JsonData decks = Arr();
+			for(int deck = 1; deck <= 6; deck++)
+			{
+				JsonData d = Row("DeckNum", deck);
+				d["UserID"] = id;
+				for(int slot = 1; slot <= 5; slot++){ d["Card" + slot + "Num"] = deck == 1 ? (int)cards[slot - 1]["CardSerial"] : 0; }
+				decks.Add(d);
+			}
+			u["user_deck"] = decks;
+			u["user_mission_progress"] = Arr();
+			u["user_mission_progress"].Add(Progress(1, 1));
+			state["users"][id.ToString()] = u;
+
+			a.result["userId"] = id;
+			a.result["customId"] = customId;
+			a.result["secretId"] = secretId;
+		}
+
+		/// Every user table the client keeps, whole (a table the client rebuilds on each answer
+		/// comes as its full list, empty when there are no rows).
+		void UserAll(Answer a, Dictionary<string, string> form)
+		{
+			JsonData u = User(Int(form, "user_id"));
+			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
+			int id = Int(form, "user_id");
+			foreach(string table in UserTables)
+			{
+				a.result[table] = u.Keys.Contains(table) ? u[table] : Arr();
+			}
+			a.result["user_master"] = Master(id);
+			a.result["user_mail_new_result"] = MailNew(id);
+		}
+
+		static readonly string[] UserTables = {
+			"user_data", "user_card", "user_card_collection", "user_card_new_result", "user_deck",
+			"user_mission_progress", "user_special_mission_progress", "user_user_mission",
+			"user_weapon_collection", "user_assist_player", "user_assist_card", "user_friend",
+			"user_friend_card", "user_mail", "user_present", "user_mail_user_profile" };
+
+		void MasterAll(Answer a)
+		{
+			foreach(string table in master.Keys){ if(table.StartsWith("mst_")){ a.result[table] = master[table]; } }
+		}
+
+		/// The day's login: the login date moves on, and the first login of a day gets the bonus.
+		void Login(Answer a, Dictionary<string, string> form)
+		{
+			int id = Int(form, "user_id");
+			JsonData u = User(id);
+			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
+			JsonData data = u["user_data"];
+			JsonData bonus = Arr();
+			if(((string)data["LoginDt"]).Substring(0, 10) != Now().Substring(0, 10))
+			{
+				data["CoinCnt"] = (int)data["CoinCnt"] + 100;
+				JsonData b = Obj();
+				b["Title"] = "ログインボーナス";
+				b["Text"] = "100コインを獲得しました";
+				bonus.Add(b);
+			}
+			data["LoginDt"] = Now();
+			a.result["user_data"] = data;
+			a.result["user_master"] = Master(id);
+			a.result["user_login_bonus_result"] = bonus;
+			a.result["user_login_bonus_event_result"] = Arr();
+			a.result["user_mail_new_result"] = MailNew(id);
+		}
+
+		/// The first tutorial battle, built from the server's battle definition and the player's
+		/// first deck; the tutorial moves on to that battle.
+		void TutorialBattle(Answer a, Dictionary<string, string> form)
+		{
+			JsonData u = User(Int(form, "user_id"));
+			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
+			BuildBattle(a, u, master["battles"]["tutorial_1"]);
+			u["user_data"]["TutorialNum"] = 1;
+		}
+
+		/// The ex database of one battle: mission, waves of enemies, drops, the deck's cards.
+		void BuildBattle(Answer a, JsonData u, JsonData battle)
+		{
+			JsonData info = Obj();
+			foreach(string key in new[] { "questID", "missionID", "missionType", "questName", "missionName" }){ info[key] = battle[key]; }
+			info["friendCard"] = 0;
+			info["expRate"] = 100;
+			info["coinRate"] = 100;
+			info["battleCount"] = battle["waves"].Count;
+			a.result["btl_mission_info"] = Arr();
+			a.result["btl_mission_info"].Add(info);
+
+			JsonData enemies = Arr(), angels = Arr(), drops = Arr();
+			int serial = 0;
+			for(int w = 0; w < battle["waves"].Count; w++)
+			{
+				JsonData wave = battle["waves"][w];
+				int no = 0;
+				foreach(JsonData enemyId in wave["enemies"])
+				{
+					JsonData e = Master("enemies", "EnemyID", (int)enemyId);
+					JsonData row = Row("EnemyIDSerial", ++serial);
+					row["EnemyID"] = e["EnemyID"];
+					row["EnemyNo"] = ++no;
+					row["BattleCount"] = w + 1;
+					row["EnemyDropCardID"] = 0;
+					row["EnemyDropCoin"] = (int)wave["coin"] / wave["enemies"].Count;
+					enemies.Add(row);
+					JsonData angel = Row("AngelIDSerial", serial);
+					foreach(string key in new[] { "AngelFlag", "Attr", "AttackPoint", "DefensePoint", "MaxTurn", "ImageID" }){ angel[key] = e[key]; }
+					angel["Hp"] = e["Hp"];
+					angel["MaxHp"] = e["Hp"];
+					angel["Turn"] = e["MaxTurn"];
+					angel["BackgroundID"] = battle["background"];
+					angels.Add(angel);
+				}
+				JsonData drop = Row("BattleCount", w + 1);
+				for(int i = 1; i <= 5; i++){ drop["CardID" + i] = i <= wave["drops"].Count ? (int)wave["drops"][i - 1] : 0; }
+				drops.Add(drop);
+			}
+			a.result["btl_mission_enemy_info"] = enemies;
+			a.result["btl_tbl_angel_info"] = angels;
+			a.result["btl_mission_card_info"] = drops;
+
+			JsonData deck = u["user_deck"][0];
+			JsonData cardInfo = Arr();
+			int hp = 0;
+			for(int slot = 1; slot <= 5; slot++)
+			{
+				int cardSerial = (int)deck["Card" + slot + "Num"];
+				JsonData card = u["user_card"].Cast<JsonData>().FirstOrDefault(c => (int)c["CardSerial"] == cardSerial);
+				if(card == null){ continue; }
+				JsonData mst = Master("mst_card", "CardID", (int)card["CardID"]);
+				JsonData row = Row("CardSerial", cardSerial);
+				row["CardID"] = card["CardID"];
+				row["CardType"] = slot == 1 ? 1 : 0;
+				row["SkillLv"] = card["SkillLv"];
+				row["LeaderSkillID"] = mst["LeaderSkillID"];
+				row["SupportSkillID"] = mst["SupportSkillID"];
+				row["Attackpoint"] = card["Attackpoint"];
+				row["Recovery"] = card["Recovery"];
+				row["turn"] = 0;
+				cardInfo.Add(row);
+				hp += (int)card["Hp"];
+			}
+			a.result["btl_tbl_card_info"] = cardInfo;
+
+			JsonData b = Row("id", 1);
+			b["playerHP"] = hp;
+			b["playerHPMax"] = hp;
+			b["playerContinue"] = 0;
+			b["progBtlCnt"] = 0;
+			b["turnCount"] = 0;
+			b["getCoinNum"] = 0;
+			b["getExp"] = 0;
+			for(int i = 1; i <= 10; i++){ b["getCard_" + i] = 0; }
+			b["CoreCnt"] = u["user_data"]["CoreCnt"];
+			a.result["btl_battle"] = Arr();
+			a.result["btl_battle"].Add(b);
+		}
+
+		JsonData User(int id)
+		{
+			JsonData users = state["users"];
+			return users.Keys.Contains(id.ToString()) ? users[id.ToString()] : null;
+		}
+
+		JsonData Master(string table, string key, int value)
+		{
+			return master[table].Cast<JsonData>().First(r => (int)r[key] == value);
+		}
+
+		static JsonData Master(int userId)
+		{
+			JsonData m = Row("UserID", userId);
+			m["ServerTime"] = Now();
+			return m;
+		}
+
+		static JsonData MailNew(int userId)
+		{
+			JsonData m = Row("UserID", userId);
+			m["NewMail"] = 0;
+			m["NewPresent"] = 0;
+			return m;
+		}
+
+		static JsonData Progress(int questId, int missionId)
+		{
+			JsonData p = Row("QuestID", questId);
+			p["MissionID"] = missionId;
+			p["EntryCount"] = 0;
+			p["ClearFlag"] = 0;
+			return p;
+		}
+
+		static void Fail(Answer a, int no, string message)
+		{
+			a.errorNo = no;
+			a.errorMessage = message;
+		}
+
+		static int Int(Dictionary<string, string> form, string key)
+		{
+			int v;
+			return form.ContainsKey(key) && int.TryParse(form[key], out v) ? v : 0;
+		}
+
+		static string Now() { return DateTime.Now.ToString(DateFormat); }
+
+		static JsonData Row(string key, int value)
+		{
+			JsonData r = Obj();
+			r[key] = value;
+			return r;
+		}
+
+		static JsonData Obj() { JsonData o = new JsonData(); o.SetJsonType(JsonType.Object); return o; }
+		static JsonData Arr() { JsonData a = new JsonData(); a.SetJsonType(JsonType.Array); return a; }
+
+		void Save()
+		{
+			File.WriteAllText(statePath, state.ToJson(), Encoding.UTF8);
+		}
+	}
+}
