@@ -33,7 +33,7 @@ namespace GameServer
 		public Game(string statePath)
 		{
 			this.statePath = statePath;
-			string dir = Path.GetDirectoryName(typeof(Game).Assembly.Location);
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			master = JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "master.json"), Encoding.UTF8));
 			state = File.Exists(statePath) ? JsonMapper.ToObject(File.ReadAllText(statePath, Encoding.UTF8)) : NewState();
 		}
@@ -187,6 +187,8 @@ namespace GameServer
 			}
 			a.result["user_master"] = Master(id);
 			a.result["user_mail_new_result"] = MailNew(id);
+			// A new session of the app: the client logs in on its home screen.
+			a.login = 1;
 		}
 
 		static readonly string[] UserTables = {
@@ -305,7 +307,7 @@ namespace GameServer
 			b["playerHP"] = hp;
 			b["playerHPMax"] = hp;
 			b["playerContinue"] = 0;
-			b["progBtlCnt"] = 0;
+			b["progBtlCnt"] = 1;
 			b["turnCount"] = 0;
 			b["getCoinNum"] = 0;
 			b["getExp"] = 0;
@@ -374,9 +376,12 @@ namespace GameServer
 		static JsonData Obj() { JsonData o = new JsonData(); o.SetJsonType(JsonType.Object); return o; }
 		static JsonData Arr() { JsonData a = new JsonData(); a.SetJsonType(JsonType.Array); return a; }
 
+		/// Written through a JsonWriter: ToJson() would give the text cached before nested changes.
 		void Save()
 		{
-			File.WriteAllText(statePath, state.ToJson(), Encoding.UTF8);
+			StringWriter text = new StringWriter();
+			state.ToJson(new JsonWriter(text));
+			File.WriteAllText(statePath, text.ToString(), new UTF8Encoding(false));
 		}
 	}
 }

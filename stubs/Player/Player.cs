@@ -149,6 +149,45 @@ public static class Player
 				AddObject(icon, "number", new[] { "number_0", "number_1", "number_2", "number_3" });
 			}
 		}
+		else if(name == "eva_puzzle_battle_sound")
+		{
+			// The battle's sounds (BattleEffectTask.SndTable binds them by name).
+			foreach(string snd in new[] { "puzzle_del", "A5_02036", "Mech_014", "puzzle_move", "num_rollup", "hp",
+				"electronic_8", "shito_bakuha", "A5_05164", "skill_ok", "B9_10160", "B9_10159", "atack_power_up",
+				"A5_12373", "alert", "BattleLose", "BattleWin", "BattleIntro", "NormalBattle", "BossBattle",
+				"B9_19309", "cutin_se", "todome" })
+			{
+				new GameObject(snd).AddComponent<AudioSource>();
+			}
+		}
+		else if(name == "eva_puzzle_battle_prefab")
+		{
+			// The puzzle blocks (MapObjBlock binds "panel_C_R", the leader row "panel_C_-1_leader")
+			// and the selection frame (MapObjSelect), block-sized: the blocks are touched.
+			var blocks = new List<string> { "panel_select" };
+			for(int row = -1; row < 4; row++)
+			{
+				for(int column = 0; column < 6; column++){ blocks.Add(string.Format(row < 0 ? "panel_{0}_{1}_leader" : "panel_{0}_{1}", column, row)); }
+			}
+			foreach(string block in blocks){ new GameObject(block).AddComponent<PackedSprite>().SetTexture(new Texture2D(105, 110)); }
+			// The pooled effects' sprites, bound as "group/nameNN" (BattleEffect_00..05, 11, 12); a
+			// combo of Effect_12 is itself a group of sprites.
+			string[] comboParts = { "effect_12_combo", "num_1", "num_2", "damageRate_10000", "damageRate_01000",
+				"damageRate_00100", "damageRate_00010", "damageRate_00001" };
+			string[][] effects = { new[] { "Effect_00", "heart_", "32" }, new[] { "Effect_01", "light_", "4" },
+				new[] { "Effect_02", "light_", "4" }, new[] { "Effect_03", "light_", "4" }, new[] { "Effect_04", "light_", "4" },
+				new[] { "Effect_05", "light_", "4" }, new[] { "Effect_11", "erase_", "32" }, new[] { "Effect_12", "combo_", "32" } };
+			foreach(string[] effect in effects)
+			{
+				GameObject group = new GameObject(effect[0]);
+				for(int i = 0; i < int.Parse(effect[2]); i++)
+				{
+					bool isCombo = effect[0] == "Effect_12";
+					GameObject sprite = AddObject(group, effect[1] + i.ToString("00"), isCombo ? comboParts : new string[0]);
+					if(!isCombo){ sprite.AddComponent<PackedSprite>(); }
+				}
+			}
+		}
 	}
 
 	/// The sprites of a card icon (DeckCardIcon binds them by name); "level" and "number" are

@@ -151,12 +151,14 @@ namespace UnityEngine
 		public float characterSize { get; set; } = 1f;
 	}
 
+	/// Nothing is emitted; a burst plays for one second of game time.
 	[RequireComponent(typeof(Renderer))]
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		float startTime = -1f;
+		public bool isPlaying { get { return startTime >= 0 && UnityEngine.Time.time - startTime < 1f; } }
+		public void Play() { startTime = UnityEngine.Time.time; }
+		public void Stop() { startTime = -1f; }
 	}
 
 	public sealed class AudioClip : Object

@@ -4,8 +4,9 @@ using GameScene;
 namespace BattleSystem
 {
 	/// <summary>
-	/// 光出現 (Effect_01..05, one per block attribute): the light over an erased column. Each
-	/// subclass names its scene sprites; each pool index binds its own one, loaded in load().
+	/// An animation shown on a block: the heart (Effect_00) and the lights over an erased column
+	/// (Effect_01..05, one per block attribute). Each subclass names its scene sprites; each pool
+	/// index binds its own one, loaded in load().
 	/// </summary>
 	public class BattleEffect_BlockEffect_Base : BattleEffectBase
 	{
