@@ -18,6 +18,7 @@ public static class Player
 		"  wait N                  run N frames\n" +
 		"  waitscene NAME [N]      run until scene NAME is running, at most N frames (default 3000)\n" +
 		"  tap X Y                 touch at screen pixel X,Y (origin top left) for 2 frames, then release\n" +
+		"  drag X1 Y1 X2 Y2 [N]    touch at X1,Y1, move to X2,Y2 over N frames (default 10), release\n" +
 		"  type TEXT               type TEXT into the open on-screen keyboard and close it\n" +
 		"  key NAME                press a key (Escape, M, X, Z) for one frame\n" +
 		"  quit                    stop";
@@ -109,6 +110,18 @@ public static class Player
 			bool ok = step() && step();
 			Host.SetTouches();
 			return ok && step();
+		case "drag":
+			int frames = a.Length > 4 ? int.Parse(a[4]) : 10;
+			for(int i = 0; i <= frames; i++)
+			{
+				float t = (float)i / frames;
+				float x = float.Parse(a[0]) + (float.Parse(a[2]) - float.Parse(a[0])) * t;
+				float y = float.Parse(a[1]) + (float.Parse(a[3]) - float.Parse(a[1])) * t;
+				Host.SetTouches(new Vector2(x, Screen.height - y));
+				if(!step()){ return false; }
+			}
+			Host.SetTouches();
+			return step();
 		case "type":
 			return Host.TypeText(arg) && step();
 		case "key":

@@ -7,7 +7,7 @@ namespace BattleSystem
 	public class BattleEffect_00 : BattleEffect_BlockEffect_Base
 	{
 		public BattleEffect_00(int effectIndex)
-			:base(effectIndex, "Effect_00/heart_")
+			:base(effectIndex, "Effect_00/heart_", 0)
 		{
 			effectID	= EffectID.Effect_00;
 		}

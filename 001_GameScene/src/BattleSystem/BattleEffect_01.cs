@@ -6,7 +6,7 @@ namespace BattleSystem
 	public class BattleEffect_01 : BattleEffect_BlockEffect_Base
 	{
 		public BattleEffect_01(int effectIndex)
-			:base(effectIndex, "Effect_01/light_")
+			:base(effectIndex, "Effect_01/light_", 1)
 		{
 			effectID	= EffectID.Effect_01;
 		}

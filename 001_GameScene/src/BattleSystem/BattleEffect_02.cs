@@ -6,7 +6,7 @@ namespace BattleSystem
 	public class BattleEffect_02 : BattleEffect_BlockEffect_Base
 	{
 		public BattleEffect_02(int effectIndex)
-			:base(effectIndex, "Effect_02/light_")
+			:base(effectIndex, "Effect_02/light_", 2)
 		{
 			effectID	= EffectID.Effect_02;
 		}

@@ -6,7 +6,7 @@ namespace BattleSystem
 	public class BattleEffect_03 : BattleEffect_BlockEffect_Base
 	{
 		public BattleEffect_03(int effectIndex)
-			:base(effectIndex, "Effect_03/light_")
+			:base(effectIndex, "Effect_03/light_", 3)
 		{
 			effectID	= EffectID.Effect_03;
 		}

@@ -6,7 +6,7 @@ namespace BattleSystem
 	public class BattleEffect_04 : BattleEffect_BlockEffect_Base
 	{
 		public BattleEffect_04(int effectIndex)
-			:base(effectIndex, "Effect_04/light_")
+			:base(effectIndex, "Effect_04/light_", 4)
 		{
 			effectID	= EffectID.Effect_04;
 		}

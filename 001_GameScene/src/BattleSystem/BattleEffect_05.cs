@@ -6,7 +6,7 @@ namespace BattleSystem
 	public class BattleEffect_05 : BattleEffect_BlockEffect_Base
 	{
 		public BattleEffect_05(int effectIndex)
-			:base(effectIndex, "Effect_05/light_")
+			:base(effectIndex, "Effect_05/light_", 5)
 		{
 			effectID	= EffectID.Effect_05;
 		}

@@ -4,9 +4,10 @@ using GameScene;
 namespace BattleSystem
 {
 	/// <summary>
-	/// An animation shown on a block: the heart (Effect_00) and the lights over an erased column
-	/// (Effect_01..05, one per block attribute). Each subclass names its scene sprites; each pool
-	/// index binds its own one, loaded in load().
+	/// An animation shown on a block: the heart (Effect_00) and the lights over an erased chain
+	/// (Effect_01..05, one per block attribute). When a light ends, the cards of its attribute
+	/// flash and take the attack their chain stacked. Each subclass names its scene sprites; each
+	/// pool index binds its own one, loaded in load().
 	/// </summary>
 	public class BattleEffect_BlockEffect_Base : BattleEffectBase
 	{
@@ -15,14 +16,17 @@ namespace BattleSystem
 		private int					m_effectIndex;
 		// シーン上のスプライト名 (インデックスの前まで)
 		private string				m_resName;
+		// 光の属性 (1..5)。ハートは 0
+		private int					m_attr;
 
 		// 消えた縦列 (縦消しでなければ -1)
 		public int column { get; set; }
 
-		protected BattleEffect_BlockEffect_Base(int effectIndex, string resName)
+		protected BattleEffect_BlockEffect_Base(int effectIndex, string resName, int attr)
 		{
 			m_effectIndex	= effectIndex;
 			m_resName		= resName;
+			m_attr			= attr;
 			m_eff			= null;
 			column			= -1;
 			load();
@@ -67,10 +71,23 @@ namespace BattleSystem
 			if (!m_eff.visible)
 			{
 				active = false;
+				_flashCards();
 			}
 			if (!m_eff.isTexAnimPlay)
 			{
 				m_eff.visible = false;
+			}
+		}
+		// 光が消えたら、同じ属性のカードが光り、積まれた攻撃力を受け取る (BattleEffect_07)
+		private void _flashCards()
+		{
+			for (int column = 0; m_attr > 0 && column < BattleUITask.getMaxColumn(); column++)
+			{
+				PlayerCard card = BattleUITask.FindCard_by_column(column);
+				if (card != null && card.attribute == m_attr)
+				{
+					BattleEffectTask.DeckCard_WhiteFlash(card.posX, card.posY, card.cardid_serial);
+				}
 			}
 		}
 		// 終了処理.
