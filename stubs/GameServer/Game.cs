@@ -11,7 +11,7 @@ using LitJson;
 
 namespace GameServer
 {
-	public class Game
+	public partial class Game
 	{
 		public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
 		/// Error numbers the client shows in its error popup.
@@ -36,6 +36,14 @@ namespace GameServer
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			master = JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "master.json"), Encoding.UTF8));
 			state = File.Exists(statePath) ? JsonMapper.ToObject(File.ReadAllText(statePath, Encoding.UTF8)) : NewState();
+			AddStartRoutes();
+			AddQuestRoutes();
+			AddDeckRoutes();
+			AddShopRoutes();
+			AddGachaRoutes();
+			AddFriendRoutes();
+			AddEtcRoutes();
+			AddTutorialRoutes();
 		}
 
 		static JsonData NewState()
@@ -46,24 +54,43 @@ namespace GameServer
 			return s;
 		}
 
+		/// What a request file's handler gets: its answer to fill, the form fields (and query) and
+		/// the JSON body of a json="true" request.
+		delegate void Handler(Answer a, Dictionary<string, string> form, JsonData json);
+
+		/// The request files the stand-in answers, by their url. Each part of the game adds its own
+		/// in its file (a partial of this class).
+		readonly Dictionary<string, Handler> routes = new Dictionary<string, Handler>();
+
+		void AddStartRoutes()
+		{
+			routes["System/IDCheck"] = (a, form, json) => IdCheck(a, form);
+			routes["System/IDRegister"] = (a, form, json) => Register(a, form);
+			routes["System/IsNgWord"] = (a, form, json) => NgWord(a, form);
+			routes["System/GetUserAll"] = (a, form, json) => UserAll(a, form);
+			routes["System/Update"] = (a, form, json) => MasterAll(a);
+			routes["Login/Login"] = (a, form, json) => Login(a, form);
+			routes["Common/GetTicker"] = (a, form, json) => a.result["mst_ticker"] = master["mst_ticker"];
+			routes["Tutorial/NextTutorialBattle"] = (a, form, json) => TutorialBattle(a, form);
+		}
+
+		partial void AddQuestRoutes();
+		partial void AddDeckRoutes();
+		partial void AddShopRoutes();
+		partial void AddGachaRoutes();
+		partial void AddFriendRoutes();
+		partial void AddEtcRoutes();
+		partial void AddTutorialRoutes();
+
 		/// The answer to one request file (by its url), or null when there is no such request.
 		public Answer Handle(string path, Dictionary<string, string> form, JsonData json)
 		{
+			Handler handler;
+			if(!routes.TryGetValue(path, out handler)){ return null; }
 			lock(state)
 			{
 				Answer a = new Answer();
-				switch(path)
-				{
-				case "System/IDCheck": IdCheck(a, form); break;
-				case "System/IDRegister": Register(a, form); break;
-				case "System/IsNgWord": NgWord(a, form); break;
-				case "System/GetUserAll": UserAll(a, form); break;
-				case "System/Update": MasterAll(a); break;
-				case "Login/Login": Login(a, form); break;
-				case "Common/GetTicker": a.result["mst_ticker"] = master["mst_ticker"]; break;
-				case "Tutorial/NextTutorialBattle": TutorialBattle(a, form); break;
-				default: return null;
-				}
+				handler(a, form, json);
 				Save();
 				return a;
 			}

@@ -21,6 +21,8 @@ public static class Player
 		"  drag X1 Y1 X2 Y2 [N]    touch at X1,Y1, move to X2,Y2 over N frames (default 10), release\n" +
 		"  type TEXT               type TEXT into the open on-screen keyboard and close it\n" +
 		"  key NAME                press a key (Escape, M, X, Z) for one frame\n" +
+		"  pause N                 the app goes to the background for N frames, then comes back\n" +
+		"  texts                   print the texts on the screen\n" +
 		"  quit                    stop";
 
 	public static int Main(string[] args)
@@ -124,6 +126,14 @@ public static class Player
 			return step();
 		case "type":
 			return Host.TypeText(arg) && step();
+		case "pause":
+			Host.SendMessageToAll("OnApplicationPause", true);
+			for(int i = int.Parse(a[0]); i > 0; i--){ if(!step()){ return false; } }
+			Host.SendMessageToAll("OnApplicationPause", false);
+			return step();
+		case "texts":
+			foreach(string text in Host.VisibleTexts()){ Console.WriteLine("[Text] " + text.Replace("\n", " | ")); }
+			return true;
 		case "key":
 			Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
 			return step();

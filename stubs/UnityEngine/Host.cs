@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the host's side of the stand-in. The player program (the part of
 // Unity that loads the start scene and runs the frame loop) drives the engine through this class.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 
 namespace UnityEngine.Headless
@@ -56,6 +57,22 @@ namespace UnityEngine.Headless
 		}
 
 		public static void SendMessageToAll(string message, params object[] args) { Behaviours.SendAll(message, args); }
+
+		/// The texts on the screen: every text mesh that is active and drawn, with something in it.
+		public static List<string> VisibleTexts()
+		{
+			var texts = new List<string>();
+			var open = new Stack<GameObject>(GameObject.roots);
+			while(open.Count > 0)
+			{
+				GameObject go = open.Pop();
+				if(!go.activeInHierarchy){ continue; }
+				TextMesh tm = go.GetComponent<TextMesh>();
+				if(tm != null && go.renderer.enabled && tm.text.Trim().Length > 0){ texts.Add(tm.text); }
+				foreach(Transform child in go.transform){ open.Push(child.gameObject); }
+			}
+			return texts;
+		}
 
 		/// What the engine does when the application ends: OnApplicationQuit, then the preferences are written.
 		public static void Shutdown()
