@@ -72,6 +72,7 @@ namespace GameServer
 			routes["Login/Login"] = (a, form, json) => Login(a, form);
 			routes["Common/GetTicker"] = (a, form, json) => a.result["mst_ticker"] = master["mst_ticker"];
 			routes["Tutorial/NextTutorialBattle"] = (a, form, json) => TutorialBattle(a, form);
+			routes["Quest/Review"] = (a, form, json) => Review(a, form);
 		}
 
 		partial void AddQuestRoutes();
@@ -91,6 +92,8 @@ namespace GameServer
 			{
 				Answer a = new Answer();
 				handler(a, form, json);
+				JsonData u = User(Int(form, "user_id"));
+				if(u != null && ServerDay(Date((string)u["user_data"]["LoginDt"])) < ServerDay(DateTime.Now)){ a.login = 1; }
 				Save();
 				return a;
 			}
@@ -213,9 +216,7 @@ namespace GameServer
 				a.result[table] = u.Keys.Contains(table) ? u[table] : Arr();
 			}
 			a.result["user_master"] = Master(id);
-			a.result["user_mail_new_result"] = MailNew(id);
-			// A new session of the app: the client logs in on its home screen.
-			a.login = 1;
+			a.result["user_mail_new_result"] = MailNew(u, id);
 		}
 
 		static readonly string[] UserTables = {
@@ -229,28 +230,68 @@ namespace GameServer
 			foreach(string table in master.Keys){ if(table.StartsWith("mst_")){ a.result[table] = master[table]; } }
 		}
 
-		/// The day's login: the login date moves on, and the first login of a day gets the bonus.
+		/// The day's login. The first login of a server day (days turn at 04:00, as the client
+		/// counts them) counts one more login day and gets that day's bonus of the master data's
+		/// cycle, and the event bonus while an event runs; the times the user helped others since
+		/// the last login are told and cleared.
 		void Login(Answer a, Dictionary<string, string> form)
 		{
 			int id = Int(form, "user_id");
 			JsonData u = User(id);
 			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
 			JsonData data = u["user_data"];
-			JsonData bonus = Arr();
-			if(((string)data["LoginDt"]).Substring(0, 10) != Now().Substring(0, 10))
+			JsonData bonus = Arr(), eventBonus = Arr();
+			if(ServerDay(Date((string)data["LoginDt"])) < ServerDay(DateTime.Now))
 			{
-				data["CoinCnt"] = (int)data["CoinCnt"] + 100;
-				JsonData b = Obj();
-				b["Title"] = "ログインボーナス";
-				b["Text"] = "100コインを獲得しました";
-				bonus.Add(b);
+				int days = (u.Keys.Contains("login_count") ? (int)u["login_count"] : 0) + 1;
+				u["login_count"] = days;
+				JsonData cycle = master["login_bonus"];
+				bonus.Add(Bonus(data, cycle[(days - 1) % cycle.Count], days));
+				foreach(JsonData e in master["login_bonus_event"])
+				{
+					if(Date((string)e["Start"]) <= DateTime.Now && DateTime.Now < Date((string)e["End"])){ eventBonus.Add(Bonus(data, e, days)); }
+				}
 			}
 			data["LoginDt"] = Now();
+			JsonData assist = Row("UserID", id);
+			string[,] counters = { { "AssistCount", "assist_count" }, { "AssistPoint", "assist_point" },
+				{ "FriendAssistCount", "friend_assist_count" }, { "FriendAssistPoint", "friend_assist_point" } };
+			for(int i = 0; i < counters.GetLength(0); i++)
+			{
+				assist[counters[i, 0]] = u.Keys.Contains(counters[i, 1]) ? (int)u[counters[i, 1]] : 0;
+				u[counters[i, 1]] = 0;
+			}
 			a.result["user_data"] = data;
 			a.result["user_master"] = Master(id);
 			a.result["user_login_bonus_result"] = bonus;
-			a.result["user_login_bonus_event_result"] = Arr();
-			a.result["user_mail_new_result"] = MailNew(id);
+			a.result["user_login_bonus_event_result"] = eventBonus;
+			a.result["user_assist_count"] = assist;
+			a.result["user_mail_new_result"] = MailNew(u, id);
+		}
+
+		/// A bonus of the master data ({Column, Value, Title, Text}) added to the user: its popup row.
+		static JsonData Bonus(JsonData data, JsonData bonus, int days)
+		{
+			string column = (string)bonus["Column"];
+			data[column] = (int)data[column] + (int)bonus["Value"];
+			JsonData row = Obj();
+			row["Title"] = bonus["Title"];
+			row["Text"] = string.Format((string)bonus["Text"], days);
+			return row;
+		}
+
+		/// The review reward, once a user: the client sends it when the player comes back from the
+		/// store page.
+		void Review(Answer a, Dictionary<string, string> form)
+		{
+			JsonData u = User(Int(form, "user_id"));
+			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
+			if(!u.Keys.Contains("reviewed"))
+			{
+				u["reviewed"] = 1;
+				u["user_data"]["CoreCnt"] = (int)u["user_data"]["CoreCnt"] + (int)master["review_core"];
+			}
+			a.result["user_data"] = u["user_data"];
 		}
 
 		/// The first tutorial battle, built from the server's battle definition and the player's
@@ -362,12 +403,18 @@ namespace GameServer
 			return m;
 		}
 
-		static JsonData MailNew(int userId)
+		/// The new-mail flags: the user's unread mails and presents.
+		static JsonData MailNew(JsonData u, int userId)
 		{
 			JsonData m = Row("UserID", userId);
-			m["NewMail"] = 0;
-			m["NewPresent"] = 0;
+			m["NewMail"] = Unread(u, "user_mail");
+			m["NewPresent"] = Unread(u, "user_present");
 			return m;
+		}
+
+		static int Unread(JsonData u, string table)
+		{
+			return u.Keys.Contains(table) ? u[table].Cast<JsonData>().Count(r => (int)r["MailRead"] == 0) : 0;
 		}
 
 		static JsonData Progress(int questId, int missionId)
@@ -392,6 +439,23 @@ namespace GameServer
 		}
 
 		static string Now() { return DateTime.Now.ToString(DateFormat); }
+
+		static DateTime Date(string text) { return DateTime.ParseExact(text, DateFormat, null); }
+
+		/// The server day of a time: days turn at 04:00.
+		static DateTime ServerDay(DateTime time) { return time.AddHours(-4).Date; }
+
+		/// The operator's setting (server-settings.json beside the state file, read at each
+		/// request): "maintenance" (1 answers every request as in maintenance, with
+		/// "maintenance_message"), "client_app_version" (a newer version than the client's asks
+		/// it to update).
+		public JsonData Setting(string key, JsonData otherwise)
+		{
+			string file = Path.Combine(Path.GetDirectoryName(statePath), "server-settings.json");
+			if(!File.Exists(file)){ return otherwise; }
+			JsonData settings = JsonMapper.ToObject(File.ReadAllText(file, Encoding.UTF8));
+			return settings.Keys.Contains(key) ? settings[key] : otherwise;
+		}
 
 		static JsonData Row(string key, int value)
 		{

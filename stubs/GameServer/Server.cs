@@ -119,14 +119,24 @@ namespace GameServer
 			else { ParseQuery(text, form); }
 			ParseQuery(uri.Query.TrimStart('?'), form);
 
+			JsonData envelope = new JsonData();
+			envelope["server_app_version"] = game.DataVersion;
+			envelope["client_app_version"] = game.Setting("client_app_version", 1);
+			envelope["maintenance"] = game.Setting("maintenance", 0);
+			if((int)envelope["maintenance"] > 0)
+			{
+				// In maintenance nothing is done: the client stops the request and saves nothing.
+				envelope["maintenance_message"] = game.Setting("maintenance_message", "");
+				envelope["login"] = 0;
+				envelope["error"] = null;
+				envelope["result"] = new JsonData();
+				envelope["result"]["maintenance"] = 1;
+				return new Reply(200, "application/json", envelope.ToJson());
+			}
 			Game.Answer answer = game.Handle(path, form, json);
 			if(answer == null){ return new Reply(404, "text/plain", "no such request: " + path); }
 
-			JsonData envelope = new JsonData();
-			envelope["server_app_version"] = game.DataVersion;
-			envelope["client_app_version"] = 1;
 			envelope["login"] = answer.login;
-			envelope["maintenance"] = 0;
 			if(answer.errorNo != 0)
 			{
 				JsonData error = new JsonData();

@@ -132,7 +132,16 @@ public static class Player
 			Host.SendMessageToAll("OnApplicationPause", false);
 			return step();
 		case "texts":
-			foreach(string text in Host.VisibleTexts()){ Console.WriteLine("[Text] " + text.Replace("\n", " | ")); }
+			// The texts the game shows: each text object that is drawn, a rich text as a whole.
+			GmMain.GetBaseLayout().FindObject((o, v) =>
+			{
+				WelteNix.GmObjText text = o as WelteNix.GmObjText;
+				if(text != null && text.resultVisible && !(o.parent is WelteNix.GmObjRichText) && text.GetText().Trim().Length > 0)
+				{
+					Console.WriteLine("[Text] " + text.GetText().Replace("\n", " | "));
+				}
+				return false;
+			});
 			return true;
 		case "key":
 			Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
