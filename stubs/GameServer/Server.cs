@@ -89,7 +89,8 @@ namespace GameServer
 						read += n;
 					}
 					string[] parts = requestLine.Split(' ');
-					Uri uri = new Uri(new Uri("http://localhost/"), parts[1]);
+					string host;
+					Uri uri = new Uri(new Uri("http://" + (headers.TryGetValue("Host", out host) ? host : "localhost") + "/"), parts[1]);
 					string contentType;
 					headers.TryGetValue("Content-Type", out contentType);
 					Reply reply = Handle(uri, contentType, body);
@@ -107,9 +108,10 @@ namespace GameServer
 		Reply Handle(Uri uri, string contentType, byte[] body)
 		{
 			string path = uri.AbsolutePath.Trim('/');
-			if(path.StartsWith("asset2/"))
+			if(uri.Host == Game.GachaAssetHost || path.StartsWith("asset2/"))
 			{
-				byte[] file = game.Asset(path.Substring(path.LastIndexOf('/') + 1));
+				string name = path.Substring(path.LastIndexOf('/') + 1);
+				byte[] file = uri.Host == Game.GachaAssetHost ? game.GachaAsset(name) : game.Asset(name);
 				return file == null ? new Reply(404, "text/plain", "no such file: " + path) : new Reply(200, "application/octet-stream", file);
 			}
 			JsonData json = null;

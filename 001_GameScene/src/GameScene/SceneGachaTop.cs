@@ -320,10 +320,10 @@ namespace GameScene
 				{
 					continue;
 				}
-                // m_gachaNum2 is at most 1 here, so the first pass gives 260 and each later
-                // published event moves the same shared button down 140 (120, -20, ...). The last
-                // published event decides the final posY.
-                Espasss.posY = 260 + 140 * ((m_gachaNum2) - 1)-140*(ck++);
+                // m_gachaNum2 is at most 1 here, so the first pass gives 120, the slot that
+                // UpdateEventBanner uses above EventGachaSet(120)'s limited button at 250; each later
+                // published event moves the same shared button up 140. The last one decides posY.
+                Espasss.posY = 120 + 140 * ((m_gachaNum2) - 1)-140*(ck++);
 				Espasss.visible = true;
 				Debug.LogError("GACHA IS posY = " + Espasss.posY);
 
