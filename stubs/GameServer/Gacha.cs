@@ -41,11 +41,11 @@ namespace GameServer
 			JsonData gacha = master["mst_gacha"].Cast<JsonData>().FirstOrDefault(r => (int)r["GachaID"] == (drawId == 3 ? 3 : gachaId));
 			if(pool.Length == 0 || gacha == null){ Fail(a, ErrorGachaPrice, "このガチャは引けません"); return; }
 
-			int price = (int)gacha["Price"] * (ten && drawId != 3 ? 10 : 1);
-			if(drawId == 1 && (int)data["FreeGacha"] == 1){ price = 0; data["FreeGacha"] = 0; }
-			if(gachaId > 4 && !ten && Int(form, "count") == 0){ price = 0; }
+			bool free = drawId == 1 ? (int)data["FreeGacha"] == 1 : gachaId > 4 && !ten && Int(form, "count") == 0;
+			int price = free ? 0 : (int)gacha["Price"] * (ten && drawId != 3 ? 10 : 1);
 			if((int)data[pay] < price){ Fail(a, ErrorGachaPrice, pay == "Fp" ? "フレンドポイントが足りません" : "コアが足りません"); return; }
 			data[pay] = (int)data[pay] - price;
+			if(drawId == 1){ data["FreeGacha"] = 0; }
 
 			JsonData drawn = Arr(), newCards = Arr();
 			int total = pool.Sum(r => (int)r["Weight"]);
