@@ -61,11 +61,11 @@ public class ShopTests : IClassFixture<UserPastTutorial>
 		GiveCore(5, 3);
 		string output = run.Run("existing-user.txt", "shop-core.txt");
 
-		// The purchase popup (its text drawn a character each) closes on yes; the next plate then
+		// The purchase popup closes on yes; the next plate then
 		// opens none, the screen taking no touch while the purchase waits for the store.
 		string[] byYes = output.Split(new[] { "[Script] tap 450 695" }, System.StringSplitOptions.None);
-		Assert.Contains("[Text] 購", byYes[0]);
-		Assert.DoesNotContain("[Text] 購", byYes[1]);
+		Assert.Contains("購入しますか", byYes[0]);
+		Assert.DoesNotContain("購入しますか", byYes[1]);
 		Assert.Equal(5, (int)run.User["user_data"]["CoreCnt"]);
 		Assert.Equal(5, ClientUser("CoreCnt"));
 	}
