@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the game server stand-in and the player on an input script (a fresh game: logo, title,
 # name entry ... as a user sees it, printed as the engine's log and the scene changes).
-# usage: stubs/start.sh [SCRIPT] [SAVE_DIR]     (defaults: stubs/Player/scripts/new-user.txt, ./save)
+# usage: stubs/start.sh [SCRIPT] [SAVE_DIR] [PLAYER OPTIONS...]     (defaults: stubs/Player/scripts/new-user.txt, ./save)
 # The save folder keeps the device's data (preferences, databases) and the server's state, so a
 # second run with the same folder starts the same user again.
 set -euo pipefail
@@ -16,4 +16,4 @@ mono stubs/GameServer/bin/Debug/net48/GameServer.exe --port "$port" --state "$sa
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 sleep 1
-http_proxy=http://127.0.0.1:$port mono --debug stubs/Player/bin/Debug/net48/Player.exe --save "$save" --script "$script"
+http_proxy=http://127.0.0.1:$port mono --debug stubs/Player/bin/Debug/net48/Player.exe --save "$save" --script "$script" "${@:3}"

@@ -239,6 +239,8 @@ public class GmMain : MonoBehaviour, GmInputManager.TouchListener, GmSceneManage
 		GmDefine.CURRENT_SERVER_APP_VERSION = Convert.ToInt32(PlayerPrefs.GetInt("server_app_version", 0));
 		GmDefine.ASSET_VERSION = Convert.ToInt32(PlayerPrefs.GetInt("asset_version", 0));
 		GmDefine.UNITY_FOUR_FIRST = Convert.ToInt32(PlayerPrefs.GetInt("unity_four_first", 0));
+		GmDefine.BGM_ONOFF = PlayerPrefs.GetInt("BGM_ONOFF", 1) != 0;
+		GmDefine.SE_ONOFF = PlayerPrefs.GetInt("SE_ONOFF", 1) != 0;
 
 		//unity3 --------> unity4 のバージョン管理の項目を更新
 		if(GmDefine.UNITY_FOUR_FIRST == 0)

@@ -13,7 +13,8 @@ using UnityEngine.Headless;
 public static class Player
 {
 	const string Usage =
-		"usage: Player [--script FILE] [--frames N] [--save DIR] [--resources DIR] [--quiet]\n" +
+		"usage: Player [--script FILE] [--frames N] [--save DIR] [--resources DIR] [--quiet] [--debug-menu]\n" +
+		"  --debug-menu            the start scene has GmMain's debug menu flag on (the developer screens)\n" +
 		"script lines (# starts a comment):\n" +
 		"  wait N                  run N frames\n" +
 		"  waitscene NAME [N]      run until scene NAME is running, at most N frames (default 3000)\n" +
@@ -24,6 +25,10 @@ public static class Player
 		"  pause N                 the app goes to the background for N frames, then comes back\n" +
 		"  texts                   print the texts on the screen\n" +
 		"  quit                    stop";
+
+	/// GmMain's inspector field __debugFlag_DebugMenuEnable as the start scene holds it (off unless
+	/// --debug-menu is given).
+	static bool debugMenu;
 
 	public static int Main(string[] args)
 	{
@@ -39,6 +44,7 @@ public static class Player
 			case "--save": save = args[++i]; break;
 			case "--resources": resources = args[++i]; break;
 			case "--quiet": quiet = true; break;
+			case "--debug-menu": debugMenu = true; break;
 			default: Console.Error.WriteLine(Usage); return 2;
 			}
 		}
@@ -156,7 +162,9 @@ public static class Player
 		bg.AddComponent<Camera>();
 		AddFrame(bg, "FrameBg_Bottom", FrameSizeSetting.FRAEME_TYPE.BOTTOM);
 		AddFrame(bg, "FrameBg_Top", FrameSizeSetting.FRAEME_TYPE.TOP);
-		new GameObject("GmMain").AddComponent<GmMain>();
+		GmMain main = new GameObject("GmMain").AddComponent<GmMain>();
+		// The scene sets the serialized field, as the engine's scene loader does.
+		typeof(GmMain).GetField("__debugFlag_DebugMenuEnable").SetValue(main, debugMenu);
 		Host.AdditiveSceneLoader = LoadAdditiveScene;
 	}
 
