@@ -176,6 +176,8 @@ public static class Player
 			for(int i = 0; i < 36; i++)
 			{
 				GameObject icon = AddObject(null, string.Format("CardIcon_{0:00}", i), CardIconParts);
+				// The card picture is touched (card level editor): icon-sized.
+				foreach(Transform part in icon.transform){ if(part.name == "icon"){ part.GetComponent<PackedSprite>().SetTexture(new Texture2D(96, 96)); } }
 				AddObject(icon, "level", new[] { "level_0", "level_1", "level_plate" });
 				AddObject(icon, "number", new[] { "number_0", "number_1", "number_2", "number_3" });
 			}

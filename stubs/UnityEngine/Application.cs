@@ -126,6 +126,8 @@ namespace UnityEngine
 
 		static string Find(string path)
 		{
+			// An empty path names no resource.
+			if(string.IsNullOrEmpty(path)){ return null; }
 			string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
 			if(!Directory.Exists(dir)){ return null; }
 			string name = Path.GetFileName(path);
