@@ -28,7 +28,10 @@ public class PlayerRun
 
 	public string SavePath(string file) { return Path.Combine(Dir, "save", file); }
 
-	string StatePath { get { return Path.Combine(Dir, "state.json"); } }
+	public string StatePath { get { return Path.Combine(Dir, "state.json"); } }
+
+	/// Options given to the player (as --debug-menu: the start scene's debug menu flag on).
+	public string Options = "";
 
 	/// A new folder holding a copy of this one's save folder and server state.
 	public PlayerRun Copy()
@@ -54,7 +57,7 @@ public class PlayerRun
 		server.Start();
 		try
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "Player.exe --quiet --save \"" + Path.Combine(Dir, "save") + "\" --script \"" + script + "\"")
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "Player.exe --quiet --save \"" + Path.Combine(Dir, "save") + "\" --script \"" + script + "\" " + Options)
 			{
 				WorkingDirectory = bin,
 				UseShellExecute = false,
@@ -79,11 +82,12 @@ public class PlayerRun
 	/// The state of the first registered user.
 	public JsonData User { get { return State["users"]["1"]; } }
 
-	/// Changes the first registered user's state between two runs (as the server's operator would).
-	public void EditUser(Action<JsonData> edit)
+	/// Changes a registered user's state (the first by default) between two runs (as the server's
+	/// operator would).
+	public void EditUser(Action<JsonData> edit, string id = "1")
 	{
 		JsonData state = State;
-		edit(state["users"]["1"]);
+		edit(state["users"][id]);
 		StringWriter text = new StringWriter();
 		state.ToJson(new JsonWriter(text));
 		File.WriteAllText(StatePath, text.ToString());
