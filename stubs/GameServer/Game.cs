@@ -39,6 +39,7 @@ namespace GameServer
 			AddStartRoutes();
 			AddQuestRoutes();
 			AddDeckRoutes();
+			AddSynchroRoutes();
 			AddShopRoutes();
 			AddGachaRoutes();
 			AddFriendRoutes();
@@ -77,6 +78,7 @@ namespace GameServer
 
 		partial void AddQuestRoutes();
 		partial void AddDeckRoutes();
+		partial void AddSynchroRoutes();
 		partial void AddShopRoutes();
 		partial void AddGachaRoutes();
 		partial void AddFriendRoutes();
