@@ -19,7 +19,8 @@ public static class Player
 		"  waitscene NAME [N]      run until scene NAME is running, at most N frames (default 3000)\n" +
 		"  tap X Y                 touch at screen pixel X,Y (origin top left) for 2 frames, then release\n" +
 		"  drag X1 Y1 X2 Y2 [N]    touch at X1,Y1, move to X2,Y2 over N frames (default 10), release\n" +
-		"  type TEXT               type TEXT into the open on-screen keyboard and close it\n" +
+		"  type TEXT               type TEXT into the open on-screen keyboard and close it (%NAME% is the\n" +
+		"                          environment variable NAME, e.g. an ID another device was given)\n" +
 		"  key NAME                press a key (Escape, M, X, Z) for one frame\n" +
 		"  pause N                 the app goes to the background for N frames, then comes back\n" +
 		"  texts                   print the texts on the screen\n" +
@@ -125,7 +126,7 @@ public static class Player
 			Host.SetTouches();
 			return step();
 		case "type":
-			return Host.TypeText(arg) && step();
+			return Host.TypeText(Environment.ExpandEnvironmentVariables(arg)) && step();
 		case "pause":
 			Host.SendMessageToAll("OnApplicationPause", true);
 			for(int i = int.Parse(a[0]); i > 0; i--){ if(!step()){ return false; } }
