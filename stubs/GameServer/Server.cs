@@ -1,7 +1,8 @@
 // Stand-in for the game's server (not rebuilt): a plain HTTP server on 127.0.0.1 that the client
 // reaches through its proxy setting (http_proxy). Each request file the client sends is answered
 // in the envelope the client reads (versions, login and maintenance flags, error, result), with
-// Content-Type exactly application/json.
+// Content-Type exactly application/json. A post to the present server's host goes to its stand-in
+// (PresentServer.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -118,6 +119,7 @@ namespace GameServer
 			if(contentType != null && contentType.StartsWith("application/json")){ json = JsonMapper.ToObject(text); }
 			else { ParseQuery(text, form); }
 			ParseQuery(uri.Query.TrimStart('?'), form);
+			if(uri.Host == Game.PresentHost){ return new Reply(200, "text/plain", game.Present(form)); }
 
 			Game.Answer answer = game.Handle(path, form, json);
 			if(answer == null){ return new Reply(404, "text/plain", "no such request: " + path); }
