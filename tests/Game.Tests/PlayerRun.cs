@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using GameServer;
@@ -9,7 +10,8 @@ using Xunit;
 /// A device's save folder and the server stand-in's state in one temporary folder, and the player
 /// run on input scripts against that server, each run in a process of its own as a start from the
 /// command line. Scripts are looked up in stubs/Player/scripts, then in the tests' scripts folder;
-/// several scripts run one after another in one start.
+/// several scripts run one after another in one start. A second device has a save folder of its
+/// own beside the first and plays against the same server state.
 /// </summary>
 public class PlayerRun
 {
@@ -17,16 +19,24 @@ public class PlayerRun
 	static readonly string root = Path.GetFullPath(Path.Combine(bin, "..", "..", "..", "..", ".."));
 
 	public readonly string Dir;
+	readonly string save;
+
+	/// Environment variables the player gets (a script's `type %NAME%`).
+	public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
 
 	public PlayerRun() : this(Path.Combine(Path.GetTempPath(), "run-" + Guid.NewGuid().ToString("N"))) { }
 
-	PlayerRun(string dir)
+	PlayerRun(string dir, string save = "save")
 	{
 		Dir = dir;
-		Directory.CreateDirectory(Path.Combine(Dir, "save"));
+		this.save = save;
+		Directory.CreateDirectory(Path.Combine(Dir, save));
 	}
 
-	public string SavePath(string file) { return Path.Combine(Dir, "save", file); }
+	/// The second device: its own save folder, the same server state.
+	public PlayerRun SecondDevice() { return new PlayerRun(Dir, "save2"); }
+
+	public string SavePath(string file) { return Path.Combine(Dir, save, file); }
 
 	string StatePath { get { return Path.Combine(Dir, "state.json"); } }
 
@@ -34,7 +44,11 @@ public class PlayerRun
 	public PlayerRun Copy()
 	{
 		PlayerRun copy = new PlayerRun();
-		foreach(string file in Directory.GetFiles(Path.Combine(Dir, "save"))){ File.Copy(file, copy.SavePath(Path.GetFileName(file))); }
+		foreach(string folder in Directory.GetDirectories(Dir))
+		{
+			Directory.CreateDirectory(Path.Combine(copy.Dir, Path.GetFileName(folder)));
+			foreach(string file in Directory.GetFiles(folder)){ File.Copy(file, Path.Combine(copy.Dir, Path.GetFileName(folder), Path.GetFileName(file))); }
+		}
 		if(File.Exists(StatePath)){ File.Copy(StatePath, copy.StatePath); }
 		return copy;
 	}
@@ -54,13 +68,14 @@ public class PlayerRun
 		server.Start();
 		try
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "Player.exe --quiet --save \"" + Path.Combine(Dir, "save") + "\" --script \"" + script + "\"")
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "Player.exe --quiet --save \"" + Path.Combine(Dir, save) + "\" --script \"" + script + "\"")
 			{
 				WorkingDirectory = bin,
 				UseShellExecute = false,
 				RedirectStandardOutput = true,
 			};
 			psi.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + server.Port;
+			foreach(var variable in Environment){ psi.EnvironmentVariables[variable.Key] = variable.Value; }
 			Process player = Process.Start(psi);
 			string output = player.StandardOutput.ReadToEnd();
 			player.WaitForExit();
@@ -79,11 +94,12 @@ public class PlayerRun
 	/// The state of the first registered user.
 	public JsonData User { get { return State["users"]["1"]; } }
 
-	/// Changes the first registered user's state between two runs (as the server's operator would).
-	public void EditUser(Action<JsonData> edit)
+	/// Changes a registered user's state (the first by default) between two runs (as the server's
+	/// operator would).
+	public void EditUser(Action<JsonData> edit, int id = 1)
 	{
 		JsonData state = State;
-		edit(state["users"]["1"]);
+		edit(state["users"][id.ToString()]);
 		StringWriter text = new StringWriter();
 		state.ToJson(new JsonWriter(text));
 		File.WriteAllText(StatePath, text.ToString());
