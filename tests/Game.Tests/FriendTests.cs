@@ -68,12 +68,8 @@ public class FriendTests : IClassFixture<TwoUsersPastTutorial>
 	{
 		first.EditUser(u =>
 		{
-			JsonData mail = JsonMapper.ToObject("{\"MailSerial\":9001,\"SendID\":2,\"Type\":1,\"Title\":\"Tester\",\"Heading\":\"Hello\",\"Message\":\"Hello\",\"MailRead\":0,\"Bookmark\":0}");
-			JsonData present = JsonMapper.ToObject("{\"PresentSerial\":9002,\"SendID\":0,\"ItemType\":1,\"ItemCount\":500,\"Title\":\"Coins\",\"Heading\":\"500 coins\",\"Message\":\"500 coins\",\"MailRead\":0}");
-			u["user_mail"] = new JsonData();
-			u["user_mail"].Add(mail);
-			u["user_present"] = new JsonData();
-			u["user_present"].Add(present);
+			u["user_mail"] = JsonMapper.ToObject("[{\"MailSerial\":9001,\"SendID\":2,\"Type\":1,\"Title\":\"Tester\",\"Heading\":\"Hello\",\"Message\":\"Hello\",\"MailRead\":0,\"Bookmark\":0}]");
+			u["user_present"] = JsonMapper.ToObject("[{\"PresentSerial\":9002,\"SendID\":0,\"ItemType\":1,\"ItemCount\":500,\"Title\":\"Coins\",\"Heading\":\"500 coins\",\"Message\":\"500 coins\",\"MailRead\":0}]");
 		});
 		int coins = (int)User(1)["user_data"]["CoinCnt"];
 
@@ -82,6 +78,18 @@ public class FriendTests : IClassFixture<TwoUsersPastTutorial>
 		Assert.Equal(coins + 500, (int)User(1)["user_data"]["CoinCnt"]);
 		Assert.Equal(1, (int)Rows(User(1), "user_present").Single()["MailRead"]);
 		Assert.Empty(Rows(User(1), "user_mail"));
+	}
+
+	[Fact]
+	public void TakenCardPresentAddsTheCard()
+	{
+		first.EditUser(u => u["user_present"] = JsonMapper.ToObject("[{\"PresentSerial\":9001,\"SendID\":0,\"ItemType\":5,\"CardID\":102,\"Title\":\"Card\",\"Heading\":\"A card\",\"Message\":\"A card\",\"MailRead\":0}]"));
+		int cards = Rows(User(1), "user_card").Count(c => (int)c["CardID"] == 102);
+
+		string output = first.Run("friends-card.txt");
+
+		Assert.Contains("[Scene] TEST_GACHA_EFFECT_2", output);
+		Assert.Equal(cards + 1, Rows(User(1), "user_card").Count(c => (int)c["CardID"] == 102));
 	}
 
 	[Fact]
