@@ -27,7 +27,7 @@ public class EtcTests : IClassFixture<UserPastTutorial>
 			u["customId"] = 123456789;
 			u["user_data"]["TutorialClear"] = 1;
 			u["user_data"]["TutorialNum"] = 12;
-		}, "2");
+		}, 2);
 		int[] otherCards = device2.State["users"]["2"]["user_card"].Cast<JsonData>().Select(c => (int)c["CardSerial"]).ToArray();
 		File.Copy(device2.StatePath, run.StatePath, true);
 
