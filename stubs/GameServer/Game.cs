@@ -195,6 +195,7 @@ namespace GameServer
 			u["user_mission_progress"] = Arr();
 			u["user_mission_progress"].Add(Progress(1, 1));
 			state["users"][id.ToString()] = u;
+			AssistPlayers(u, id);
 
 			a.result["userId"] = id;
 			a.result["customId"] = customId;
@@ -259,16 +260,17 @@ namespace GameServer
 		{
 			JsonData u = User(Int(form, "user_id"));
 			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
-			BuildBattle(a, u, master["battles"]["tutorial_1"]);
+			BuildBattle(a, u, master["battles"]["tutorial_1"], 1, null);
 			u["user_data"]["TutorialNum"] = 1;
 		}
 
-		/// The ex database of one battle: mission, waves of enemies, drops, the deck's cards.
-		void BuildBattle(Answer a, JsonData u, JsonData battle)
+		/// The ex database of one battle: mission, waves of enemies (a wave's "drop" is the card its
+		/// last enemy drops), drops, the deck's cards and the helper's card (or null), the field.
+		void BuildBattle(Answer a, JsonData u, JsonData battle, int deckNum, JsonData helper)
 		{
 			JsonData info = Obj();
 			foreach(string key in new[] { "questID", "missionID", "missionType", "questName", "missionName" }){ info[key] = battle[key]; }
-			info["friendCard"] = 0;
+			info["friendCard"] = helper != null ? (int)helper["CardID"] : 0;
 			info["expRate"] = 100;
 			info["coinRate"] = 100;
 			info["battleCount"] = battle["waves"].Count;
@@ -288,7 +290,7 @@ namespace GameServer
 					row["EnemyID"] = e["EnemyID"];
 					row["EnemyNo"] = ++no;
 					row["BattleCount"] = w + 1;
-					row["EnemyDropCardID"] = 0;
+					row["EnemyDropCardID"] = no == wave["enemies"].Count && wave.Keys.Contains("drop") ? (int)wave["drop"] : 0;
 					row["EnemyDropCoin"] = (int)wave["coin"] / wave["enemies"].Count;
 					enemies.Add(row);
 					JsonData angel = Row("AngelIDSerial", serial);
@@ -307,18 +309,18 @@ namespace GameServer
 			a.result["btl_tbl_angel_info"] = angels;
 			a.result["btl_mission_card_info"] = drops;
 
-			JsonData deck = u["user_deck"][0];
+			JsonData deck = u["user_deck"].Cast<JsonData>().First(d => (int)d["DeckNum"] == deckNum);
 			JsonData cardInfo = Arr();
 			int hp = 0;
-			for(int slot = 1; slot <= 5; slot++)
+			for(int slot = 1; slot <= 6; slot++)
 			{
-				int cardSerial = (int)deck["Card" + slot + "Num"];
-				JsonData card = u["user_card"].Cast<JsonData>().FirstOrDefault(c => (int)c["CardSerial"] == cardSerial);
+				int cardSerial = slot <= 5 ? (int)deck["Card" + slot + "Num"] : helper != null ? (int)helper["CardSerial"] : 0;
+				JsonData card = slot <= 5 ? u["user_card"].Cast<JsonData>().FirstOrDefault(c => (int)c["CardSerial"] == cardSerial) : helper;
 				if(card == null){ continue; }
 				JsonData mst = Master("mst_card", "CardID", (int)card["CardID"]);
 				JsonData row = Row("CardSerial", cardSerial);
 				row["CardID"] = card["CardID"];
-				row["CardType"] = slot == 1 ? 1 : 0;
+				row["CardType"] = slot == 1 ? 1 : slot == 6 ? 2 : 0;
 				row["SkillLv"] = card["SkillLv"];
 				row["LeaderSkillID"] = mst["LeaderSkillID"];
 				row["SupportSkillID"] = mst["SupportSkillID"];
@@ -329,6 +331,23 @@ namespace GameServer
 				hp += (int)card["Hp"];
 			}
 			a.result["btl_tbl_card_info"] = cardInfo;
+
+			if(battle.Keys.Contains("field"))
+			{
+				JsonData field = Arr();
+				for(int r = 0; r < battle["field"].Count; r++)
+				{
+					for(int c = 0; c < battle["field"][r].Count; c++)
+					{
+						JsonData block = Row("id", field.Count + 1);
+						block["column"] = c;
+						block["row"] = r;
+						block["blockKind"] = battle["field"][r][c];
+						field.Add(block);
+					}
+				}
+				a.result["btl_puzzle_field"] = field;
+			}
 
 			JsonData b = Row("id", 1);
 			b["playerHP"] = hp;
