@@ -1,11 +1,12 @@
 // Stand-in for the HTTP library (namespace HTTP: Request and its Response): real HTTP through
-// HttpWebRequest, sent on a worker thread; `response` stays null when the transport fails.
+// HttpWebRequest; Send returns with the answer in (the headless player's frames wait for the
+// network, so a run goes the same on a busy machine); `response` stays null when the transport
+// fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 
 namespace HTTP
 {
@@ -40,7 +41,7 @@ namespace HTTP
 		readonly string uri;
 		readonly byte[] bytes;
 		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-		volatile bool done;
+		bool done;
 
 		public Request(string method, string uri) : this(method, uri, null) { }
 
@@ -58,7 +59,7 @@ namespace HTTP
 
 		public void Send()
 		{
-			ThreadPool.QueueUserWorkItem(_ => Run());
+			Run();
 		}
 
 		void Run()

@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine: WWW and WWWForm doing real HTTP through HttpWebRequest (which
-// honours the http_proxy setting).
+// honours the http_proxy setting); a WWW is made with its download done (the headless player's
+// frames wait for the network).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 
 namespace UnityEngine
 {
@@ -26,7 +26,7 @@ namespace UnityEngine
 
 	public sealed class WWW : IDisposable
 	{
-		volatile bool done;
+		bool done;
 		byte[] result;
 		string failure;
 
@@ -36,7 +36,7 @@ namespace UnityEngine
 		WWW(string url, byte[] postData, string contentType)
 		{
 			this.url = url;
-			ThreadPool.QueueUserWorkItem(_ => Fetch(postData, contentType));
+			Fetch(postData, contentType);
 		}
 
 		/// Asset bundles are not read by this stand-in: the download is made and the bundle is empty.
