@@ -163,26 +163,14 @@ namespace GameServer
 			List<int> cardIds = new List<int> { master["starter_cards"].Keys.Contains(evaNo) ? (int)master["starter_cards"][evaNo] : 130 };
 			foreach(JsonData c in master["starter_deck"]){ cardIds.Add((int)c); }
 			JsonData cards = Arr(), collection = Arr();
-			int serial = id * 1000;
-			foreach(int cardId in cardIds)
-			{
-				JsonData mst = Master("mst_card", "CardID", cardId);
-				JsonData c = Obj();
-				c["CardSerial"] = ++serial;
-				c["CardID"] = cardId;
-				c["Lv"] = 1;
-				c["Hp"] = mst["hp"];
-				c["Exp"] = 0;
-				c["SkillLv"] = 1;
-				c["Attackpoint"] = mst["Attackpoint"];
-				c["Recovery"] = mst["Recovery"];
-				c["Bookmark"] = 0;
-				cards.Add(c);
-				if(!collection.Cast<JsonData>().Any(r => (int)r["CardID"] == cardId)){ collection.Add(Row("CardID", cardId)); }
-			}
 			u["user_card"] = cards;
 			u["user_card_collection"] = collection;
-			u["next_card_serial"] = serial + 1;
+			u["next_card_serial"] = id * 1000 + 1;
+			foreach(int cardId in cardIds)
+			{
+				NewCard(u, cardId);
+				if(!collection.Cast<JsonData>().Any(r => (int)r["CardID"] == cardId)){ collection.Add(Row("CardID", cardId)); }
+			}
 			JsonData decks = Arr();
 			for(int deck = 1; deck <= 6; deck++)
 			{
@@ -200,6 +188,25 @@ namespace GameServer
 			a.result["userId"] = id;
 			a.result["customId"] = customId;
 			a.result["secretId"] = secretId;
+		}
+
+		/// A new card of the user at level 1 (its master card's values).
+		JsonData NewCard(JsonData u, int cardId)
+		{
+			JsonData mst = Master("mst_card", "CardID", cardId);
+			int serial = (int)u["next_card_serial"];
+			u["next_card_serial"] = serial + 1;
+			JsonData c = Row("CardSerial", serial);
+			c["CardID"] = cardId;
+			c["Lv"] = 1;
+			c["Hp"] = mst["hp"];
+			c["Exp"] = 0;
+			c["SkillLv"] = 1;
+			c["Attackpoint"] = mst["Attackpoint"];
+			c["Recovery"] = mst["Recovery"];
+			c["Bookmark"] = 0;
+			u["user_card"].Add(c);
+			return c;
 		}
 
 		/// Every user table the client keeps, whole (a table the client rebuilds on each answer

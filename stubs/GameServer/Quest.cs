@@ -340,25 +340,6 @@ namespace GameServer
 			a.result["user_assist_card"] = u["user_assist_card"];
 		}
 
-		/// A new card of the user at level 1 (its master card's values).
-		JsonData NewCard(JsonData u, int cardId)
-		{
-			JsonData mst = Master("mst_card", "CardID", cardId);
-			int serial = (int)u["next_card_serial"];
-			u["next_card_serial"] = serial + 1;
-			JsonData c = Row("CardSerial", serial);
-			c["CardID"] = cardId;
-			c["Lv"] = 1;
-			c["Hp"] = mst["hp"];
-			c["Exp"] = 0;
-			c["SkillLv"] = 1;
-			c["Attackpoint"] = mst["Attackpoint"];
-			c["Recovery"] = mst["Recovery"];
-			c["Bookmark"] = 0;
-			u["user_card"].Add(c);
-			return c;
-		}
-
 		/// The master row of a normal (1) or special (2) mission, or null.
 		JsonData Mission(int type, int questId, int missionId)
 		{
