@@ -19,7 +19,7 @@ namespace GameServer
 		/// Hours a helper list stays valid before the client asks for a new one.
 		const int AssistLimitHour = 1;
 		/// user_friend.State of two users who are friends; a friend helper is Friend/State 2.
-		const int FriendState = 2;
+		const int FriendHelperState = 2;
 
 		partial void AddQuestRoutes()
 		{
@@ -68,14 +68,14 @@ namespace GameServer
 		{
 			JsonData players = Arr(), cards = Arr();
 			IEnumerable<string> others = state["users"].Keys.Where(k => k != id.ToString())
-				.OrderByDescending(k => IsFriend(u, int.Parse(k)));
+				.OrderByDescending(k => IsFriendOf(u, int.Parse(k)));
 			foreach(string key in others)
 			{
 				JsonData other = state["users"][key];
 				JsonData card = LeaderCard(other);
 				if(card == null){ continue; }
 				JsonData data = other["user_data"];
-				players.Add(AssistPlayer(int.Parse(key), (string)data["UserName"], (int)data["Lv"], IsFriend(u, int.Parse(key)) ? FriendState : 0, (int)card["CardID"], (string)data["LoginDt"]));
+				players.Add(AssistPlayer(int.Parse(key), (string)data["UserName"], (int)data["Lv"], IsFriendOf(u, int.Parse(key)) ? FriendHelperState : 0, (int)card["CardID"], (string)data["LoginDt"]));
 				cards.Add(AssistCard(int.Parse(key), card));
 			}
 			foreach(JsonData helper in master["assist_helpers"])
@@ -130,9 +130,9 @@ namespace GameServer
 			return deck == null ? null : u["user_card"].Cast<JsonData>().FirstOrDefault(c => (int)c["CardSerial"] == (int)deck["Card1Num"]);
 		}
 
-		static bool IsFriend(JsonData u, int other)
+		static bool IsFriendOf(JsonData u, int other)
 		{
-			return u.Keys.Contains("user_friend") && u["user_friend"].Cast<JsonData>().Any(f => (int)f["FriendUserID"] == other && (int)f["State"] == FriendState);
+			return u.Keys.Contains("user_friend") && u["user_friend"].Cast<JsonData>().Any(f => (int)f["FriendUserID"] == other && (int)f["State"] == FriendHelperState);
 		}
 
 		/// [type, quest, mission, deck, helper]: the mission's stamina is taken, its entry counted and
@@ -171,13 +171,13 @@ namespace GameServer
 			{
 				JsonData other = User(helperId);
 				helperCard = LeaderCard(other);
-				bool friend = IsFriend(u, helperId);
+				bool friend = IsFriendOf(u, helperId);
 				string prefix = friend ? "friend_assist_" : "assist_";
 				int point = friend ? 10 : 5;
 				other[prefix + "count"] = (other.Keys.Contains(prefix + "count") ? (int)other[prefix + "count"] : 0) + 1;
 				other[prefix + "point"] = (other.Keys.Contains(prefix + "point") ? (int)other[prefix + "point"] : 0) + point;
 				other["user_data"]["Fp"] = (int)other["user_data"]["Fp"] + point;
-				helper = AssistPlayer(helperId, (string)other["user_data"]["UserName"], (int)other["user_data"]["Lv"], friend ? FriendState : 0, (int)helperCard["CardID"], (string)other["user_data"]["LoginDt"]);
+				helper = AssistPlayer(helperId, (string)other["user_data"]["UserName"], (int)other["user_data"]["Lv"], friend ? FriendHelperState : 0, (int)helperCard["CardID"], (string)other["user_data"]["LoginDt"]);
 				helper["CardLv"] = helperCard["Lv"];
 			}
 			else
@@ -308,7 +308,7 @@ namespace GameServer
 				s["CardLv"] = helper["CardLv"];
 				s["State"] = helper["Friend"];
 				support.Add(s);
-				data["Fp"] = (int)data["Fp"] + ((int)helper["Friend"] == FriendState ? 10 : 5);
+				data["Fp"] = (int)data["Fp"] + ((int)helper["Friend"] == FriendHelperState ? 10 : 5);
 			}
 
 			// Event points of an event quest.
