@@ -197,20 +197,9 @@ namespace GameServer
 		/// A card present: the card is made and shown as a draw's result.
 		void PresentCard(Answer a, JsonData u, int cardId)
 		{
-			JsonData mst = Master("mst_card", "CardID", cardId);
-			int serial = (int)u["next_card_serial"];
-			u["next_card_serial"] = serial + 1;
-			JsonData c = Row("CardSerial", serial);
-			c["CardID"] = cardId;
-			c["Lv"] = 1;
-			c["Hp"] = mst["hp"];
-			c["Exp"] = 0;
-			c["SkillLv"] = 1;
-			c["Attackpoint"] = mst["Attackpoint"];
-			c["Recovery"] = mst["Recovery"];
-			c["Bookmark"] = 0;
-			u["user_card"].Add(c);
-			if(!u["user_card_collection"].Cast<JsonData>().Any(r => (int)r["CardID"] == cardId)){ u["user_card_collection"].Add(Row("CardID", cardId)); }
+			JsonData card = NewCard(u, cardId);
+			int serial = (int)card["CardSerial"];
+			Collect(u, card, Arr());
 			a.result["user_gacha_result"] = Arr();
 			a.result["user_gacha_result"].Add(Row("cardSerial", serial));
 			JsonData fresh = Row("CardSerial", serial);
@@ -272,13 +261,6 @@ namespace GameServer
 		JsonData UserByCustomId(int customId)
 		{
 			return state["users"].Keys.Select(k => state["users"][k]).FirstOrDefault(u => (int)u["customId"] == customId);
-		}
-
-		/// A table of the user's state (made empty when the user has none yet).
-		static JsonData Rows(JsonData u, string table)
-		{
-			if(!u.Keys.Contains(table)){ u[table] = Arr(); }
-			return u[table];
 		}
 
 		static JsonData Arr(IEnumerable<JsonData> rows)

@@ -53,16 +53,9 @@ namespace GameServer
 			{
 				int pick = random.Next(total);
 				JsonData row = pool.First(r => (pick -= (int)r["Weight"]) < 0);
-				JsonData card = GachaCard(u, (int)row["CardID"]);
+				JsonData card = NewCard(u, (int)row["CardID"]);
 				drawn.Add(Row("cardSerial", (int)card["CardSerial"]));
-				JsonData collection = u["user_card_collection"];
-				if(!collection.Cast<JsonData>().Any(r => (int)r["CardID"] == (int)card["CardID"]))
-				{
-					collection.Add(Row("CardID", (int)card["CardID"]));
-					JsonData n = Row("CardSerial", (int)card["CardSerial"]);
-					n["CardID"] = card["CardID"];
-					newCards.Add(n);
-				}
+				Collect(u, card, newCards);
 			}
 			u["user_card_new_result"] = newCards;
 
@@ -71,25 +64,6 @@ namespace GameServer
 			a.result["user_card"] = u["user_card"];
 			a.result["user_card_collection"] = u["user_card_collection"];
 			a.result["user_data"] = data;
-		}
-
-		/// A level-1 card of the master card, with the user's next serial, added to its cards.
-		JsonData GachaCard(JsonData u, int cardId)
-		{
-			int serial = (int)u["next_card_serial"];
-			u["next_card_serial"] = serial + 1;
-			JsonData mst = Master("mst_card", "CardID", cardId);
-			JsonData card = Row("CardSerial", serial);
-			card["CardID"] = cardId;
-			card["Lv"] = 1;
-			card["Exp"] = 0;
-			card["SkillLv"] = 1;
-			card["Bookmark"] = 0;
-			card["Hp"] = mst["hp"];
-			card["Attackpoint"] = mst["Attackpoint"];
-			card["Recovery"] = mst["Recovery"];
-			u["user_card"].Add(card);
-			return card;
 		}
 
 		/// An event gacha's file on the gacha asset host: gacha_ID.txt (its text lines, comma

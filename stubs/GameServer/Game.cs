@@ -173,8 +173,7 @@ namespace GameServer
 			u["next_card_serial"] = id * 1000 + 1;
 			foreach(int cardId in cardIds)
 			{
-				NewCard(u, cardId);
-				if(!collection.Cast<JsonData>().Any(r => (int)r["CardID"] == cardId)){ collection.Add(Row("CardID", cardId)); }
+				Collect(u, NewCard(u, cardId), Arr());
 			}
 			JsonData decks = Arr();
 			for(int deck = 1; deck <= 6; deck++)
@@ -212,6 +211,18 @@ namespace GameServer
 			c["Bookmark"] = 0;
 			u["user_card"].Add(c);
 			return c;
+		}
+
+		/// Adds the card to the user's collection when it is the first of its kind, and then its
+		/// user_card_new_result row to `news`.
+		static void Collect(JsonData u, JsonData card, JsonData news)
+		{
+			int cardId = (int)card["CardID"];
+			if(u["user_card_collection"].Cast<JsonData>().Any(r => (int)r["CardID"] == cardId)){ return; }
+			u["user_card_collection"].Add(Row("CardID", cardId));
+			JsonData n = Row("CardSerial", (int)card["CardSerial"]);
+			n["CardID"] = cardId;
+			news.Add(n);
 		}
 
 		/// Every user table the client keeps, whole (a table the client rebuilds on each answer
@@ -490,6 +501,13 @@ namespace GameServer
 			JsonData r = Obj();
 			r[key] = value;
 			return r;
+		}
+
+		/// The user's table, made empty when the user has none yet.
+		static JsonData Rows(JsonData u, string table)
+		{
+			if(!u.Keys.Contains(table)){ u[table] = Arr(); }
+			return u[table];
 		}
 
 		static JsonData Obj() { JsonData o = new JsonData(); o.SetJsonType(JsonType.Object); return o; }

@@ -18,8 +18,6 @@ namespace GameServer
 		const int StaminaSeconds = 600;
 		/// Hours a helper list stays valid before the client asks for a new one.
 		const int AssistLimitHour = 1;
-		/// user_friend.State of two users who are friends; a friend helper is Friend/State 2.
-		const int FriendHelperState = 2;
 
 		partial void AddQuestRoutes()
 		{
@@ -34,7 +32,7 @@ namespace GameServer
 		{
 			JsonData u = User(Int(form, "user_id"));
 			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
-			JsonData progress = Table(u, "user_special_mission_progress");
+			JsonData progress = Rows(u, "user_special_mission_progress");
 			foreach(JsonData quest in master["mst_special_quest"])
 			{
 				if(!IsOpen(quest)){ continue; }
@@ -68,14 +66,13 @@ namespace GameServer
 		{
 			JsonData players = Arr(), cards = Arr();
 			IEnumerable<string> others = state["users"].Keys.Where(k => k != id.ToString())
-				.OrderByDescending(k => IsFriendOf(u, int.Parse(k)));
+				.OrderByDescending(k => IsFriend(u, int.Parse(k)));
 			foreach(string key in others)
 			{
 				JsonData other = state["users"][key];
-				JsonData card = LeaderCard(other);
-				if(card == null){ continue; }
+				JsonData card = Leader(other);
 				JsonData data = other["user_data"];
-				players.Add(AssistPlayer(int.Parse(key), (string)data["UserName"], (int)data["Lv"], IsFriendOf(u, int.Parse(key)) ? FriendHelperState : 0, (int)card["CardID"], (string)data["LoginDt"]));
+				players.Add(AssistPlayer(int.Parse(key), (string)data["UserName"], (int)data["Lv"], IsFriend(u, int.Parse(key)) ? FriendState : 0, (int)card["CardID"], (string)data["LoginDt"]));
 				cards.Add(AssistCard(int.Parse(key), card));
 			}
 			foreach(JsonData helper in master["assist_helpers"])
@@ -124,17 +121,6 @@ namespace GameServer
 			return c;
 		}
 
-		static JsonData LeaderCard(JsonData u)
-		{
-			JsonData deck = u["user_deck"].Cast<JsonData>().FirstOrDefault(d => (int)d["DeckNum"] == (int)u["user_data"]["ActiveDeckID"]);
-			return deck == null ? null : u["user_card"].Cast<JsonData>().FirstOrDefault(c => (int)c["CardSerial"] == (int)deck["Card1Num"]);
-		}
-
-		static bool IsFriendOf(JsonData u, int other)
-		{
-			return u.Keys.Contains("user_friend") && u["user_friend"].Cast<JsonData>().Any(f => (int)f["FriendUserID"] == other && (int)f["State"] == FriendHelperState);
-		}
-
 		/// [type, quest, mission, deck, helper]: the mission's stamina is taken, its entry counted and
 		/// its battle built (the enemies of each wave, the card each wave's last enemy drops, the
 		/// deck's and the helper's cards, the field); a real user lending its card gets its counters.
@@ -170,14 +156,14 @@ namespace GameServer
 			if(User(helperId) != null && helperId != id)
 			{
 				JsonData other = User(helperId);
-				helperCard = LeaderCard(other);
-				bool friend = IsFriendOf(u, helperId);
+				helperCard = Leader(other);
+				bool friend = IsFriend(u, helperId);
 				string prefix = friend ? "friend_assist_" : "assist_";
 				int point = friend ? 10 : 5;
 				other[prefix + "count"] = (other.Keys.Contains(prefix + "count") ? (int)other[prefix + "count"] : 0) + 1;
 				other[prefix + "point"] = (other.Keys.Contains(prefix + "point") ? (int)other[prefix + "point"] : 0) + point;
 				other["user_data"]["Fp"] = (int)other["user_data"]["Fp"] + point;
-				helper = AssistPlayer(helperId, (string)other["user_data"]["UserName"], (int)other["user_data"]["Lv"], friend ? FriendHelperState : 0, (int)helperCard["CardID"], (string)other["user_data"]["LoginDt"]);
+				helper = AssistPlayer(helperId, (string)other["user_data"]["UserName"], (int)other["user_data"]["Lv"], friend ? FriendState : 0, (int)helperCard["CardID"], (string)other["user_data"]["LoginDt"]);
 				helper["CardLv"] = helperCard["Lv"];
 			}
 			else
@@ -262,7 +248,6 @@ namespace GameServer
 
 			// Drops: new cards; a card not collected before is new.
 			JsonData resultCards = Arr(), newCards = Arr();
-			JsonData collection = Table(u, "user_card_collection");
 			foreach(JsonData drop in quest["drops"])
 			{
 				int cardId = (int)drop;
@@ -270,13 +255,7 @@ namespace GameServer
 				JsonData r = Row("drop_no", resultCards.Count + 1);
 				r["cardID"] = cardId;
 				resultCards.Add(r);
-				if(!collection.Cast<JsonData>().Any(c => (int)c["CardID"] == cardId))
-				{
-					collection.Add(Row("CardID", cardId));
-					JsonData n = Row("CardSerial", (int)card["CardSerial"]);
-					n["CardID"] = cardId;
-					newCards.Add(n);
-				}
+				Collect(u, card, newCards);
 			}
 
 			// Progress: cleared; a normal quest opens its next mission, or the next quest's first.
@@ -289,7 +268,7 @@ namespace GameServer
 				JsonData next = Mission(1, questId, missionId + 1) ?? Mission(1, questId + 1, 1);
 				if(next != null && FindProgress(u, 1, (int)next["QuestID"], (int)next["MissionID"]) == null)
 				{
-					Table(u, "user_mission_progress").Add(Progress((int)next["QuestID"], (int)next["MissionID"]));
+					Rows(u, "user_mission_progress").Add(Progress((int)next["QuestID"], (int)next["MissionID"]));
 				}
 				bool all = master["mst_mission"].Cast<JsonData>().Where(m => (int)m["QuestID"] == questId)
 					.All(m => { JsonData p = FindProgress(u, 1, questId, (int)m["MissionID"]); return p != null && (int)p["ClearFlag"] != 0; });
@@ -308,7 +287,7 @@ namespace GameServer
 				s["CardLv"] = helper["CardLv"];
 				s["State"] = helper["Friend"];
 				support.Add(s);
-				data["Fp"] = (int)data["Fp"] + ((int)helper["Friend"] == FriendHelperState ? 10 : 5);
+				data["Fp"] = (int)data["Fp"] + ((int)helper["Friend"] == FriendState ? 10 : 5);
 			}
 
 			// Event points of an event quest.
@@ -332,7 +311,7 @@ namespace GameServer
 			a.result["user_event_point"] = points;
 			foreach(string table in new[] { "user_data", "user_card", "user_card_collection", "user_deck", "user_mission_progress", "user_special_mission_progress" })
 			{
-				a.result[table] = Table(u, table);
+				a.result[table] = Rows(u, table);
 			}
 			a.result["user_master"] = Master(id);
 			AssistPlayers(u, id);
@@ -362,13 +341,6 @@ namespace GameServer
 		{
 			string now = Now();
 			return string.CompareOrdinal((string)quest["StartDt"], now) <= 0 && string.CompareOrdinal(now, (string)quest["EndDt"]) < 0;
-		}
-
-		/// The user's table by its client name, made empty when the user has none yet.
-		static JsonData Table(JsonData u, string table)
-		{
-			if(!u.Keys.Contains(table)){ u[table] = Arr(); }
-			return u[table];
 		}
 	}
 }

@@ -87,13 +87,7 @@ namespace GameServer
 			card["Recovery"] = next["Recovery"];
 			u["user_card"] = Without(u, materials);
 			JsonData newCards = Arr();
-			if(!u["user_card_collection"].Cast<JsonData>().Any(r => (int)r["CardID"] == (int)next["CardID"]))
-			{
-				u["user_card_collection"].Add(Row("CardID", (int)next["CardID"]));
-				JsonData n = Row("CardSerial", (int)card["CardSerial"]);
-				n["CardID"] = next["CardID"];
-				newCards.Add(n);
-			}
+			Collect(u, card, newCards);
 			u["user_card_new_result"] = newCards;
 
 			a.result["user_card"] = u["user_card"];
