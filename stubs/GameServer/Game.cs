@@ -45,6 +45,7 @@ namespace GameServer
 			AddFriendRoutes();
 			AddEtcRoutes();
 			AddTutorialRoutes();
+			AddBattleRoutes();
 		}
 
 		static JsonData NewState()
@@ -84,6 +85,7 @@ namespace GameServer
 		partial void AddFriendRoutes();
 		partial void AddEtcRoutes();
 		partial void AddTutorialRoutes();
+		partial void AddBattleRoutes();
 
 		/// The answer to one request file (by its url), or null when there is no such request.
 		public Answer Handle(string path, Dictionary<string, string> form, JsonData json)

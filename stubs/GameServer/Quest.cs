@@ -3,7 +3,6 @@
 // mission (stamina, the battle's ex tables, the helper's counters) and its clear (experience and
 // level, coins, drops, the next mission, friend points, event points).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
@@ -212,7 +211,11 @@ namespace GameServer
 			quest["mission"] = missionId;
 			quest["drops"] = drops;
 			quest["helper"] = helper;
+			quest["battle"] = battle;
+			quest["deck"] = Int(form, "deckid");
+			quest["helper_card"] = helperCard;
 			u["quest_battle"] = quest;
+			StartMission(u, quest);
 		}
 
 		/// [type, quest, mission] of the battle started: its experience (levels as they come),
@@ -229,7 +232,7 @@ namespace GameServer
 				Fail(a, ErrorNoMission, "このクエストは始まっていません");
 				return;
 			}
-			((IDictionary)u).Remove("quest_battle");
+			EndMission(u);
 			JsonData reward = master["mission_rewards"].Cast<JsonData>().First(r => (int)r["MissionType"] == type && (int)r["QuestID"] == questId && (int)r["MissionID"] == missionId);
 			JsonData data = u["user_data"];
 
