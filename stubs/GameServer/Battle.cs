@@ -12,9 +12,9 @@ namespace GameServer
 		/// Core a continue takes: the client lets a continue go while one core is held
 		/// (BattleMenuTask sends a player with none to the no-money dialog).
 		const int ContinueCore = 1;
-		/// Error numbers of the battle requests: too little core; no battle to send again (the
-		/// client's INVALID_ARGUMENT, on which it goes home).
-		public const int ErrorCore = 12, ErrorNoBattle = 2;
+		/// Error number of a fresh departure with no battle to send again (the client's
+		/// INVALID_ARGUMENT, on which it goes home).
+		public const int ErrorNoBattle = 2;
 
 		partial void AddBattleRoutes()
 		{
@@ -52,7 +52,7 @@ namespace GameServer
 			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
 			if(!u.Keys.Contains("quest_battle")){ Fail(a, ErrorNoMission, "このクエストは始まっていません"); return; }
 			JsonData data = u["user_data"];
-			if((int)data["CoreCnt"] < ContinueCore){ Fail(a, ErrorCore, "コアが足りません"); return; }
+			if((int)data["CoreCnt"] < ContinueCore){ Fail(a, ErrorShortOfCore, "コアが足りません"); return; }
 			data["CoreCnt"] = (int)data["CoreCnt"] - ContinueCore;
 			a.result["user_data"] = data;
 			a.result["user_master"] = Master(id);
