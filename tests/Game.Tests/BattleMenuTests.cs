@@ -28,6 +28,10 @@ public class BattleMenuTests : IClassFixture<UserPastTutorial>
 		Assert.Equal((int)before["user_data"]["StaminaMax"] - 4, (int)data["Stamina"]);
 		Assert.Equal(0, (int)u["user_mission_progress"].Cast<JsonData>().Single(p => (int)p["MissionID"] == 1)["ClearFlag"]);
 		Assert.Equal(0, u["user_user_mission"].Count);
+		// The sound setting's choice (both off) kept in the device's preferences.
+		string prefs = File.ReadAllText(run.SavePath("PlayerPrefs.txt"));
+		Assert.Contains("BGM_ONOFF\ti0", prefs);
+		Assert.Contains("SE_ONOFF\ti0", prefs);
 	}
 
 	[Fact]
