@@ -46,6 +46,7 @@ namespace GameServer
 			AddEtcRoutes();
 			AddTutorialRoutes();
 			AddWeaponRoutes();
+			AddBattleRoutes();
 		}
 
 		static JsonData NewState()
@@ -86,6 +87,7 @@ namespace GameServer
 		partial void AddEtcRoutes();
 		partial void AddTutorialRoutes();
 		partial void AddWeaponRoutes();
+		partial void AddBattleRoutes();
 
 		/// The answer to one request file (by its url), or null when there is no such request.
 		public Answer Handle(string path, Dictionary<string, string> form, JsonData json)
