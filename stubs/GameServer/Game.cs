@@ -316,13 +316,12 @@ namespace GameServer
 		}
 
 		/// The first tutorial battle, built from the server's battle definition and the player's
-		/// first deck; the tutorial moves on to that battle.
+		/// first deck (Tutorial.cs); the tutorial moves on to that battle.
 		void TutorialBattle(Answer a, Dictionary<string, string> form)
 		{
 			JsonData u = User(Int(form, "user_id"));
 			if(u == null){ Fail(a, ErrorNoUser, "ユーザーが見つかりません"); return; }
-			BuildBattle(a, u, master["battles"]["tutorial_1"], 1, null);
-			u["user_data"]["TutorialNum"] = 1;
+			StartTutorialBattle(a, u, Int(form, "user_id"), 1, 0);
 		}
 
 		/// The ex database of one battle: mission, waves of enemies (a wave's "drop" is the card its

@@ -151,31 +151,8 @@ namespace GameServer
 			data["StaminaDt"] = since.ToString(DateFormat);
 			progress["EntryCount"] = (int)progress["EntryCount"] + 1;
 
-			JsonData helper = null, helperCard = null;
-			int helperId = Int(form, "assist_player_id");
-			if(User(helperId) != null && helperId != id)
-			{
-				JsonData other = User(helperId);
-				helperCard = Leader(other);
-				bool friend = IsFriend(u, helperId);
-				string prefix = friend ? "friend_assist_" : "assist_";
-				int point = friend ? 10 : 5;
-				other[prefix + "count"] = (other.Keys.Contains(prefix + "count") ? (int)other[prefix + "count"] : 0) + 1;
-				other[prefix + "point"] = (other.Keys.Contains(prefix + "point") ? (int)other[prefix + "point"] : 0) + point;
-				other["user_data"]["Fp"] = (int)other["user_data"]["Fp"] + point;
-				helper = AssistPlayer(helperId, (string)other["user_data"]["UserName"], (int)other["user_data"]["Lv"], friend ? FriendState : 0, (int)helperCard["CardID"], (string)other["user_data"]["LoginDt"]);
-				helper["CardLv"] = helperCard["Lv"];
-			}
-			else
-			{
-				JsonData stand = master["assist_helpers"].Cast<JsonData>().FirstOrDefault(h => (int)h["AssistPlayerId"] == helperId);
-				if(stand != null)
-				{
-					helperCard = HelperCard(stand);
-					helper = AssistPlayer(helperId, (string)stand["UserName"], (int)stand["Lv"], 0, (int)stand["CardID"], Now());
-					helper["CardLv"] = helperCard["Lv"];
-				}
-			}
+			JsonData helperCard;
+			JsonData helper = TakeHelper(u, id, Int(form, "assist_player_id"), out helperCard);
 
 			// The battle: the quest template's waves (as many as the mission's battles), coins split
 			// over them, wave N's last enemy dropping the mission's Nth drop card.
@@ -213,6 +190,33 @@ namespace GameServer
 			quest["drops"] = drops;
 			quest["helper"] = helper;
 			u["quest_battle"] = quest;
+		}
+
+		/// The helper of a battle starting (its assist player row with CardLv, or null) and the card
+		/// it lends; a real user lending its card gets its counters.
+		JsonData TakeHelper(JsonData u, int id, int helperId, out JsonData helperCard)
+		{
+			helperCard = null;
+			if(User(helperId) != null && helperId != id)
+			{
+				JsonData other = User(helperId);
+				helperCard = Leader(other);
+				bool friend = IsFriend(u, helperId);
+				string prefix = friend ? "friend_assist_" : "assist_";
+				int point = friend ? 10 : 5;
+				other[prefix + "count"] = (other.Keys.Contains(prefix + "count") ? (int)other[prefix + "count"] : 0) + 1;
+				other[prefix + "point"] = (other.Keys.Contains(prefix + "point") ? (int)other[prefix + "point"] : 0) + point;
+				other["user_data"]["Fp"] = (int)other["user_data"]["Fp"] + point;
+				JsonData helper = AssistPlayer(helperId, (string)other["user_data"]["UserName"], (int)other["user_data"]["Lv"], friend ? FriendState : 0, (int)helperCard["CardID"], (string)other["user_data"]["LoginDt"]);
+				helper["CardLv"] = helperCard["Lv"];
+				return helper;
+			}
+			JsonData stand = master["assist_helpers"].Cast<JsonData>().FirstOrDefault(h => (int)h["AssistPlayerId"] == helperId);
+			if(stand == null){ return null; }
+			helperCard = HelperCard(stand);
+			JsonData standHelper = AssistPlayer(helperId, (string)stand["UserName"], (int)stand["Lv"], 0, (int)stand["CardID"], Now());
+			standHelper["CardLv"] = helperCard["Lv"];
+			return standHelper;
 		}
 
 		/// [type, quest, mission] of the battle started: its experience (levels as they come),
@@ -258,10 +262,11 @@ namespace GameServer
 				Collect(u, card, newCards);
 			}
 
-			// Progress: cleared; a normal quest opens its next mission, or the next quest's first.
+			// Progress: cleared (a tutorial quest keeps none); a normal quest opens its next mission,
+			// or the next quest's first.
 			JsonData progress = FindProgress(u, type, questId, missionId);
-			bool firstClear = (int)progress["ClearFlag"] == 0;
-			progress["ClearFlag"] = 1;
+			bool firstClear = progress != null && (int)progress["ClearFlag"] == 0;
+			if(progress != null){ progress["ClearFlag"] = 1; }
 			int titleClear = 0;
 			if(type == 1)
 			{

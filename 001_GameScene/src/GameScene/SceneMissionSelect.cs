@@ -143,7 +143,7 @@ namespace GameScene
                 {
                     enable=true;
                 }
-                if (this.m_questType == QuestType.Special)
+                if (this.m_questType == QuestType.Tutorial)
                 {
                     enable = false;
                 }
