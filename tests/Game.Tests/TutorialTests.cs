@@ -19,6 +19,7 @@ public class TutorialTests
 		run.Run("new-user.txt");
 		run.Run("tutorial-start.txt");
 		Assert.Equal(3, (int)run.User["user_data"]["TutorialNum"]);
+		run.Options = "--frames 30000";
 		run.Run("tutorial.txt");
 
 		JsonData u = run.User;
