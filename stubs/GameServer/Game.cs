@@ -248,7 +248,7 @@ namespace GameServer
 			"user_data", "user_card", "user_card_collection", "user_card_new_result", "user_deck",
 			"user_mission_progress", "user_special_mission_progress", "user_user_mission",
 			"user_weapon_collection", "user_assist_player", "user_assist_card", "user_friend",
-			"user_friend_card", "user_mail", "user_present", "user_mail_user_profile" };
+			"user_friend_card", "user_mail", "user_present", "user_mail_user_profile", "user_event_point" };
 
 		void MasterAll(Answer a)
 		{

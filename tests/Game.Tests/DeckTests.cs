@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using Mono.Data.Sqlite;
 using Xunit;
 
 /// The deck menu from home: formation, card list, sale and the card-over dialog.
@@ -20,7 +18,7 @@ public class DeckTests : IClassFixture<UserPastTutorial>
 		JsonData deck = run.User["user_deck"][0];
 		Assert.Equal(new[] { 1001, 1002, 0, 0, 0 }, Enumerable.Range(1, 5).Select(slot => (int)deck["Card" + slot + "Num"]));
 		Assert.Equal(1, (int)run.User["user_data"]["ActiveDeckID"]);
-		Assert.Equal(1002L, Query("SELECT Card2Num FROM user_deck WHERE DeckNum = 1").Single());
+		Assert.Equal(1002L, run.Query("SELECT Card2Num FROM user_deck WHERE DeckNum = 1").Single());
 		Assert.Equal(1, (int)Card(1004)["Bookmark"]);
 	}
 
@@ -48,7 +46,7 @@ public class DeckTests : IClassFixture<UserPastTutorial>
 
 		Assert.Equal(new[] { 1001, 1002, 1003, 1004, 1005, 1006 }, run.User["user_card"].Cast<JsonData>().Select(c => (int)c["CardSerial"]));
 		Assert.Equal(coins + 2 * 120, (int)run.User["user_data"]["CoinCnt"]);
-		Assert.Equal(6L, Query("SELECT COUNT(*) FROM user_card").Single());
+		Assert.Equal(6L, run.Query("SELECT COUNT(*) FROM user_card").Single());
 		Assert.DoesNotContain("所持カードが上限", output);
 	}
 
@@ -67,20 +65,5 @@ public class DeckTests : IClassFixture<UserPastTutorial>
 	JsonData Card(int serial)
 	{
 		return run.User["user_card"].Cast<JsonData>().Single(c => (int)c["CardSerial"] == serial);
-	}
-
-	/// The first column of each row of a query on the client's user database.
-	List<object> Query(string sql)
-	{
-		using(SqliteConnection db = new SqliteConnection("Data Source=" + run.SavePath("dbuser")))
-		{
-			db.Open();
-			List<object> values = new List<object>();
-			using(SqliteDataReader reader = new SqliteCommand(sql, db).ExecuteReader())
-			{
-				while(reader.Read()){ values.Add(reader.GetValue(0)); }
-			}
-			return values;
-		}
 	}
 }

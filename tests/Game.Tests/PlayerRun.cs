@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using GameServer;
 using LitJson;
+using Mono.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -93,6 +94,21 @@ public class PlayerRun
 
 	/// The server stand-in's state as it was saved.
 	public JsonData State { get { return JsonMapper.ToObject(File.ReadAllText(StatePath)); } }
+
+	/// The first column of each row of a query on the device's user database.
+	public List<object> Query(string sql)
+	{
+		using(SqliteConnection db = new SqliteConnection("Data Source=" + SavePath("dbuser")))
+		{
+			db.Open();
+			List<object> values = new List<object>();
+			using(SqliteDataReader reader = new SqliteCommand(sql, db).ExecuteReader())
+			{
+				while(reader.Read()){ values.Add(reader.GetValue(0)); }
+			}
+			return values;
+		}
+	}
 
 	/// The state of the first registered user.
 	public JsonData User { get { return State["users"]["1"]; } }

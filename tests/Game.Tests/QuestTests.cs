@@ -3,7 +3,8 @@ using System.Linq;
 using LitJson;
 using Xunit;
 
-/// The quest script (first normal mission to its result and home) and the energy check before it.
+/// The quest script (first normal mission to its result and home), the event mission with the event
+/// points kept into the next start, and the energy check before a quest.
 public class QuestTests : IClassFixture<UserPastTutorial>
 {
 	readonly PlayerRun run;
@@ -32,6 +33,19 @@ public class QuestTests : IClassFixture<UserPastTutorial>
 		JsonData[] progress = u["user_mission_progress"].Cast<JsonData>().ToArray();
 		Assert.Equal(1, (int)progress.Single(p => (int)p["MissionID"] == 1)["ClearFlag"]);
 		Assert.Equal(0, (int)progress.Single(p => (int)p["MissionID"] == 2)["ClearFlag"]);
+	}
+
+	[Fact]
+	public void EventMissionPointsComeBackAtTheNextStart()
+	{
+		string output = run.Run("special-quest.txt");
+		Assert.Contains("【＋30万ｋｗ】", output);
+		Assert.Equal(30, (int)run.User["user_event_point"]["EventPoint"]);
+
+		// The next start's user data brings the points the event check shows.
+		output = run.Run("event-check.txt");
+		Assert.Contains("[Scene] SCENE_EVENTQUEST_CHECK", output);
+		Assert.Equal(30L, run.Query("SELECT EventPoint FROM user_event_point").Single());
 	}
 
 	[Fact]
