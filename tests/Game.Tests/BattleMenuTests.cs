@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using LitJson;
-using Mono.Data.Sqlite;
 using Xunit;
 
 /// A quest battle left early: retired from its menu, stopped mid-battle and started again (with
@@ -76,15 +75,5 @@ public class BattleMenuTests : IClassFixture<UserPastTutorial>
 	}
 
 	/// The first column of a query on the device's saved battle (ex database); none for a change.
-	long[] Column(string sql)
-	{
-		using(SqliteConnection db = new SqliteConnection("Data Source=" + run.SavePath("dbex")))
-		{
-			db.Open();
-			using(SqliteDataReader reader = new SqliteCommand(sql, db).ExecuteReader())
-			{
-				return Enumerable.Range(0, int.MaxValue).TakeWhile(_ => reader.Read()).Select(_ => reader.GetInt64(0)).ToArray();
-			}
-		}
-	}
+	long[] Column(string sql) { return run.Query(sql, "dbex").Select(System.Convert.ToInt64).ToArray(); }
 }

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using LitJson;
-using Mono.Data.Sqlite;
 using Xunit;
 
 /// The other menu and the developer screens, each on its own copy of a user past the tutorial.
@@ -54,17 +53,5 @@ public class EtcTests : IClassFixture<UserPastTutorial>
 		Assert.Equal(new[] { 2 }, Ints("SELECT Lv FROM user_card WHERE CardSerial = " + (int)first["CardSerial"]));
 	}
 
-	int[] Ints(string sql)
-	{
-		using(SqliteConnection db = new SqliteConnection("Data Source=" + run.SavePath("dbuser")))
-		{
-			db.Open();
-			using(SqliteDataReader r = new SqliteCommand(sql, db).ExecuteReader())
-			{
-				var values = new System.Collections.Generic.List<int>();
-				while(r.Read()){ values.Add(r.GetInt32(0)); }
-				return values.ToArray();
-			}
-		}
-	}
+	int[] Ints(string sql) { return run.Query(sql).Select(System.Convert.ToInt32).ToArray(); }
 }

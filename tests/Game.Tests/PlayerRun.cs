@@ -95,10 +95,11 @@ public class PlayerRun
 	/// The server stand-in's state as it was saved.
 	public JsonData State { get { return JsonMapper.ToObject(File.ReadAllText(StatePath)); } }
 
-	/// The first column of each row of a query on the device's user database.
-	public List<object> Query(string sql)
+	/// The first column of each row of a query on one of the device's databases (the user database
+	/// by default); none for a change.
+	public List<object> Query(string sql, string database = "dbuser")
 	{
-		using(SqliteConnection db = new SqliteConnection("Data Source=" + SavePath("dbuser")))
+		using(SqliteConnection db = new SqliteConnection("Data Source=" + SavePath(database)))
 		{
 			db.Open();
 			List<object> values = new List<object>();
