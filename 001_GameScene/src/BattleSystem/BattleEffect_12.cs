@@ -472,6 +472,13 @@ namespace BattleSystem
 				m_num[0].Release();
 				m_num[1].Release();
 			}
+			if (m_damageRateNum!=null)
+			{
+				for (int i=0; i<m_damageRateNum.Length; i++)
+				{
+					m_damageRateNum[i].Release();
+				}
+			}
 			if (m_combo!=null)
 			{
 				m_combo.Release();
