@@ -1407,6 +1407,13 @@ public class BattleMapObjTask : Task.BattleTask
 				isDrop = true;
 			}
 
+			if(GameDocument.Doc.Card_isExist(drop_cardid_5))
+			{
+				m_dropCardID = drop_cardid_5;
+				GameDocument.Doc.BatData_addDropCardID( drop_cardid_5 );
+				isDrop = true;
+			}
+
 			//ドロップが発生したらエフェクトを再生する
 			if(isDrop)
 			{
