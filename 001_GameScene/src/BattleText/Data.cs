@@ -71,7 +71,7 @@ namespace BattleText
 		{
 			foreach( battleTextS data in m_data )
 			{
-				if( data.textid_string.Equals( textid ) )
+				if( string.Equals( data.textid_string, textid ) )
 				{
 					return data;
 				}
@@ -113,7 +113,7 @@ namespace BattleText
 				// A null resolver keeps the parser from fetching external DTDs or entities.
 				xml.XmlResolver = null;
 				xml.LoadXml( xmlText );
-				foreach( XmlElement root in xml.DocumentElement )
+				foreach( XmlElement root in xml.DocumentElement.SelectNodes( "*" ) )
 				{
 					string curName = root.Name;
 					// Only direct children named battleTextS become entries.
