@@ -117,11 +117,11 @@ namespace Common
 			if (lineCnt < 0) {
 				lineCnt = 0;
 			}
-			float layerY = 0;
+			float layerY = m_layer.sizeHeight;
 			float textY = 0;
 			int maxLineNum = 0;
-			// Only S sets values; for M and L the layer height becomes 0 and scrollMaxY is lineCnt
-			// * 30.
+			// Only S sets values; for M and L the layer height stays as built and scrollMaxY is
+			// lineCnt * 30.
 			switch (sizeType) 
 			{
 			case SIZE.S:
