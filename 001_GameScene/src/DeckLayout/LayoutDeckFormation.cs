@@ -126,7 +126,7 @@ namespace DeckLayout
                 //cardheal->無属性
                 //cardatk->カードの属性
                 m_power[0] += cardheal;
-                m_power[cardattr] = cardatk;
+                m_power[cardattr] += cardatk;
 
                 total_hp += cardhp;
 
