@@ -1070,7 +1070,7 @@ public partial class GameDocument
 								// After a successful placement, the tier goes back to the most
 								// expensive for the next slot.
 								i = card_costs.Length-1; 
-								loop++;
+								loop = 0;
 							}
 							else{
 								loop++;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Common;
 using GameScene;
 using WelteNix;
@@ -113,5 +114,32 @@ public class DeckCardBoxTests
 		box.Tap(7);
 		Assert.Equal(7, doc.Synchro_getCard_serial(1));
 		Assert.Equal(5, doc.Synchro_getSelectMaterialCount());
+	}
+
+	[Fact]
+	public void AutoEditPutsTheOtherCardBesideTheLeader()
+	{
+		GameEnvironment.Reset();
+		GmDefine.USER_ID = 7;
+		GmMain.GetUserDatabase().InsertOrReplace("user_data", new[] { "UserID", "Cost" }, new object[] { 7, 50 });
+		GmMain.GetUserDatabase().InsertOrReplace("user_master", new[] { "UserID" }, new object[] { 7 });
+		// A fire leader (serial 1) and one weaker water card (serial 2), both of cost 5.
+		for(int serial = 1; serial <= 2; serial++)
+		{
+			GmMain.GetMasterDatabase().InsertOrReplace("mst_card", new[] { "CardID", "CardName", "AttrLeader", "Cost", "MaxLevel", "Attackpoint", "MaxAttackpoint" }, new object[] { 100 + serial, "Card", serial, 5, 30, 600 - serial * 100, 600 - serial * 100 });
+			GmMain.GetUserDatabase().InsertOrReplace("user_card", new[] { "CardSerial", "CardID", "Lv" }, new object[] { serial, 100 + serial, 1 });
+		}
+		for(int deck = 0; deck < 6; deck++)
+		{
+			GmMain.GetUserDatabase().InsertOrReplace("user_deck", new[] { "DeckNum", "UserID", "Card1Num", "Card2Num", "Card3Num", "Card4Num", "Card5Num" }, new object[] { deck, 7, deck == 0 ? 1 : 0, 0, 0, 0, 0 });
+		}
+		GameDocument doc = GameDocument.Doc;
+		doc.UserData_Update();
+		doc.PlayerDeck_Update();
+
+		doc.PlayerDeck_AutoEdit(0);
+
+		Assert.Equal(1, doc.PlayerDeck_getCardID_serial(0, 0));
+		Assert.Contains(2, new[] { 1, 2, 3, 4 }.Select(slot => doc.PlayerDeck_getCardID_serial(0, slot)));
 	}
 }
