@@ -486,7 +486,7 @@ class GameDocument_sv : GameDocument
         int nullFieldCount = 0;
         // This counts rows whose card id and serial are both nonzero. Rows with either value at 0
         // are skipped.
-        for (int i = 0; i < cardfields.Length; i++) {
+        for (int i = 0; cardfields != null && i < cardfields.Length; i++) {
 
             if (cardfields[i].cardid == 0) {
                 continue;
@@ -505,7 +505,7 @@ class GameDocument_sv : GameDocument
             cardfields = btl_card_field_table.Instance().GetDataAll();
         }
 
-        for (int i = 0; i < cardfields.Length; i++) {
+        for (int i = 0; cardfields != null && i < cardfields.Length; i++) {
 
             //カードのIDとシリアル
             int cardid = cardfields[i].cardid;
@@ -591,6 +591,9 @@ class GameDocument_sv : GameDocument
     void battleBG_Update()
     {
         btl_mission_enemy_info_data[] eninfo = btl_mission_enemy_info_table.Instance().GetDataAll();
+        if (eninfo == null) {
+            return;
+        }
 
         int bg_id_index = 0;
 
@@ -1924,7 +1927,7 @@ class GameDocument_sv : GameDocument
         System.Func<int, user_mail_user_profile_data> _GetMailUser = (senduserid) =>
             {
                 // The first profile with a matching id is returned, or null when there is none.
-                for (int i = 0; i < MailUsers.Length; i++)
+                for (int i = 0; MailUsers != null && i < MailUsers.Length; i++)
                 {
                     if (MailUsers[i].MailUserID == senduserid)
                     {
@@ -2965,8 +2968,11 @@ class GameDocument_sv : GameDocument
             info.WeaponImgID = weapon[i].Image1ID;
 
             //サーバーから取得しているのは１つ目だけ
-            info.WeaponSkillName = weaponSkill[i].WeaponSkillName;
-            info.WeaponSkillDetail = weaponSkill[i].WeaponSkillDetail;
+            if (i < weaponSkill.Length)
+            {
+                info.WeaponSkillName = weaponSkill[i].WeaponSkillName;
+                info.WeaponSkillDetail = weaponSkill[i].WeaponSkillDetail;
+            }
 
             //武器マスタは全てInsert
             WeaponMst_Insert(info);
