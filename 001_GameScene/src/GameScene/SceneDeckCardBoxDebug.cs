@@ -579,8 +579,11 @@ namespace GameScene
             GameDocument.Doc.UserData_Update();
             GameDocument.Doc.PlayerDeck_Update();
 
-            // Every success advances the chain. Success must only come from this level-up chain,
-            // or the index moves past cards.
+            // Only a success of the level-up request (id 10) advances the chain.
+            if (wwwNo != 10)
+            {
+                return;
+            }
             _currentLevelUpIndex++;
             if (_currentLevelUpIndex < _levelUpList.Count)
             {
