@@ -135,6 +135,7 @@ namespace GameScene
 		/// <param name="sync">true:完了を待つ　false:待たない</param>
 		private IEnumerator WWW_IDCheck( bool sync, bool popupOpenFlag )
 		{
+			isSyncIDCheck		= false;
 			isSyncGetUserData	= false;
 			isErrorIDCheck = false;
 			GmMain.GetSceneManager().WWWSyncFlag = sync;
