@@ -52,6 +52,10 @@ namespace GameScene
         /// Copy of the last restart request's parameters, filled by wwwParamListCopy.
         /// </summary>
         ArrayList lastParamList;
+        /// <summary>
+        /// True when the last tutorial request sent was the next-tutorial-battle request.
+        /// </summary>
+        bool m_nextTutorialBattleSent;
 
         public MissionSelectBase(string name, int groupID)
             : base(name, groupID)
@@ -254,6 +258,7 @@ namespace GameScene
                 // skips the normal go-to-support scene.
                 if (TutorialSave.Instance.isTutorial(TUTORIAL_PHASE.CHARAENTRY))
                 {
+                    m_nextTutorialBattleSent = true;
                     // 「戦闘開始」タップ
                     TutorialSave.Instance.setNextPhase(TUTORIAL_PHASE.QUEST_BATTLE_1);
                     WWWStart("WWW/Tutorial/WWW_NextTutorialBattle", WWWNO_QUEST_TUTORIAL_START);
@@ -263,6 +268,7 @@ namespace GameScene
                 {
                     // チュートリアルのバトルのため次フェイズへ
                     UserDB.user_data_data dat = UserDB.user_data_table.Instance().FindFromPrimaryKey(GmDefine.USER_ID);
+                    m_nextTutorialBattleSent = false;
                     // Restart parameters are 0 and the user's TutorialNum. They are copied after
                     // WWWStart into lastParamList.
                     wwwParamList.Add(0);
@@ -371,10 +377,9 @@ namespace GameScene
 
             switch (wwwNo)
             {
-                // A failed tutorial request sends the same request again, using the tutorial phase
-                // as it now stands.
+                // A failed tutorial request sends the same request again.
                 case WWWNO_QUEST_TUTORIAL_START:
-                    if (TutorialSave.Instance.isTutorial(TUTORIAL_PHASE.CHARAENTRY))
+                    if (m_nextTutorialBattleSent)
                     {
                         // 「戦闘開始」タップ
                         TutorialSave.Instance.setNextPhase(TUTORIAL_PHASE.QUEST_BATTLE_1);
