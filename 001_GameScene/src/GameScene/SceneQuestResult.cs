@@ -996,6 +996,8 @@ namespace GameScene
 				}
 				
 				expBar.bar_resize(afterneedExp,aftergetExp,ExpBarSize);
+				Doc.setLv(afterlv);
+				Doc.setExp(aftergetExp);
 				Doc.setNeedExp(afterneedExp);
 				UserNeedExp.setValue(afterremExp);
 				player_exp = 0;
