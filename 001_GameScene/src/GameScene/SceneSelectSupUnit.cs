@@ -440,9 +440,8 @@ namespace GameScene
 					break;
 			}
 
-			// The long difference is cut down to an int, so only its sign is expected to matter. A
-			// large ToBinary gap can wrap around and flip that sign.
-			int buf = (int)( rst1 - rst2 );
+			// The two long values are compared directly, so only the sign of the result matters.
+			int buf = rst1.CompareTo( rst2 );
 			return buf;
 		}
 
