@@ -18,6 +18,7 @@ public class GmThread
 	private int state{ get; set;}
 	private int stateNext{ get; set;}
 	private bool isfirst{ get; set;}
+	private readonly object m_stateLock = new object();
 
 
 
@@ -42,7 +43,10 @@ public class GmThread
 	{
 		// This only requests shutdown; OnDestroy and removal from the manager happen later on the
 		// worker thread.
-		stateNext = 3;
+		lock( m_stateLock )
+		{
+			stateNext = 3;
+		}
 	}
 
 	public void Run()
@@ -61,14 +65,26 @@ public class GmThread
 				case 0:	//─────────────
 				{
 					OnCreate();
-					stateNext = 1;
+					lock( m_stateLock )
+					{
+						if( stateNext != 3 )
+						{
+							stateNext = 1;
+						}
+					}
 				}
 				break;
 				
 				case 1:	//─────────────
 				{
 					OnInit();
-					stateNext = 2;
+					lock( m_stateLock )
+					{
+						if( stateNext != 3 )
+						{
+							stateNext = 2;
+						}
+					}
 				}
 				break;
 				
@@ -141,7 +157,10 @@ public class GmThreadManager
 
 	public void removeThread(GmThread thread)
 	{
-		m_handler.Remove(thread);
+		lock( m_handler )
+		{
+			m_handler.Remove(thread);
+		}
 	}
 
 
@@ -152,6 +171,8 @@ public class GmThreadManager
 			return;
 		}
 
+		lock( m_handler )
+		{
 		m_handler.Add( thread );
 
 
@@ -172,10 +193,13 @@ public class GmThreadManager
 		{
 			serial = 0;
 		}
+		}
 	}
 
 	public void AbortAll()
 	{
+		lock( m_handler )
+		{
 		int count = m_handler.Count;
 
 		// Destroy only sets a flag, so the list is not changed during this loop; each thread
@@ -183,6 +207,7 @@ public class GmThreadManager
 		for(int i=0 ; i<count ; i++)
 		{
 			m_handler[i].Destroy();
+		}
 		}
 	}
 
