@@ -194,8 +194,8 @@ namespace User
 
         public static void setTouchEnable(int no, bool touchEnable)
         {
-            // Unlike setNextNo, this requires a live instance and a non-null button in the slot.
-            if (no < 0 || no >= gMe.m_choiceButton.Length)
+            // Like setNextNo, calls without a live instance are ignored. A non-null button is still required in the slot.
+            if (gMe == null || no < 0 || no >= gMe.m_choiceButton.Length)
             {
                 return;
             }
