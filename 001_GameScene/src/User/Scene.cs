@@ -465,7 +465,7 @@ namespace User
 			// The hardware Escape key acts as the back button, but only while the on-screen button
 			// is both visible and touchable. This keeps hidden or disabled back navigation from
 			// being reached by key.
-			if(UnityEngine.Input.GetKey(UnityEngine.KeyCode.Escape) && touchEnableBackButton && isVisibleBackButton){
+			if(UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape) && touchEnableBackButton && isVisibleBackButton){
 				OnTapBackButton(null);
 			}
 
