@@ -19,13 +19,16 @@ namespace HTTP
 			status = (int)res.StatusCode;
 			foreach(string key in res.Headers.AllKeys){ headers[key] = res.Headers[key]; }
 			using(Stream s = res.GetResponseStream())
-			using(StreamReader r = new StreamReader(s, Encoding.UTF8))
+			using(MemoryStream m = new MemoryStream())
 			{
-				Text = r.ReadToEnd();
+				s.CopyTo(m);
+				bytes = m.ToArray();
 			}
+			Text = Encoding.UTF8.GetString(bytes);
 		}
 
 		public int status { get; private set; }
+		public byte[] bytes { get; private set; }
 		public string Text { get; private set; }
 
 		public string GetHeader(string name)

@@ -589,7 +589,7 @@ namespace WelteNix
 
 			if(mCurrentRequest.isGZip){
 				// GZIP形式で受け取る場合は解凍する
-				byte[] res = Encoding.UTF8.GetBytes(result);
+				byte[] res = http.response.bytes;
 				byte[] buf = GZipStream.UncompressBuffer(res);
 				result = Encoding.UTF8.GetString(buf);
 			}else{
