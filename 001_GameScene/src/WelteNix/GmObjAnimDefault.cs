@@ -394,7 +394,7 @@ namespace WelteNix
 				{
 					return;
 				}
-				while( thisObj.animCurTime >= m_totalFrame )
+				while( thisObj.animCurTime < m_totalFrame )
 				{
 					bool	result	=	OnUpdate( thisObj );
 					if( result )
@@ -403,6 +403,7 @@ namespace WelteNix
 						return;
 					}
 				}
+				OnUpdate( thisObj );
 			}
 
 			//アニメ中
