@@ -301,7 +301,7 @@ namespace WelteNix
 							(	GmObjButton		obj,
 								GmObjLayout		lyt
 								)
-								=>{	obj.eventCallbackObject = lyt.eventListener;	}
+								=>{	obj.eventCallbackObject = listener;	}
 							);
 		}
 		#endregion
