@@ -349,8 +349,8 @@ namespace WelteNix
          */
 		public void setOffsetPosition(float x, float y)
 		{
-			offsetPosX = (0);
-			offsetPosY = (0);
+			offsetPosX = (x);
+			offsetPosY = (y);
 		}
 		#region OPERATIONS:作成/破棄/更新/描画/TOUCH等
 		~GmObjDraw()
@@ -801,6 +801,7 @@ namespace WelteNix
             // アニメ再生
             this.animState = ANIM_STATE.PLAY;
             this.animLoopNum = loopNum;
+            this.animLoopCount = 0;
             this.animCurTime = 0.0f;
 
             // 再生コールバック
