@@ -195,7 +195,7 @@ namespace WelteNix
                     mPrefab.transform.localRotation = Quaternion.Euler(new Vector3(rot_x, rot_y, rot_z));
                 }
 
-                if (colorR != draw_colorR || colorG != draw_colorG || colorB != draw_colorB)
+                if (colorR != draw_colorR || colorG != draw_colorG || colorB != draw_colorB || alpha != draw_alpha)
                 {
                     draw_colorR = colorR;
                     draw_colorG = colorG;
@@ -205,8 +205,7 @@ namespace WelteNix
                     mColorObj.r = colorR;
                     mColorObj.g = colorG;
                     mColorObj.b = colorB;
-                    // Unlike GmObjText, alpha reaches the material, but only together with an RGB
-                    // change.
+                    // Unlike GmObjText, alpha reaches the material.
                     mColorObj.a = alpha;
                     mPrefab.renderer.material.color = mColorObj;
 
