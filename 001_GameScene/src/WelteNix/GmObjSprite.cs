@@ -977,11 +977,12 @@ namespace WelteNix
           GmAssetBundleManager.AssetBundleData assetBundleData = GmAssetBundleManager.LoadAssetBundle(url);
           Debug.LogError("END LoadAssetBundle");
 
-          // Leaving here keeps mIsLoadNow true. OnUpdate then stays in its loading branch until
-          // another load or an Unload.
+          // Leaving here clears mIsLoadNow so that a later load or OnUpdate is not held in its
+          // loading state.
           if (assetBundleData == null)
           {
             Debug.Log("assetBundleData none");
+            mIsLoadNow = false;
             yield break;
           }
 
@@ -990,6 +991,7 @@ namespace WelteNix
             if (assetBundleData.isError)
             {
               Debug.Log("WWW error=" + assetBundleData.errorMessage + "[filename" + filename + "]");
+              mIsLoadNow = false;
               yield break;
             }
 
@@ -1014,6 +1016,7 @@ namespace WelteNix
             if (!url.Equals("TODO"))
             {
               Debug.Log("assetBundleData already unload");
+              mIsLoadNow = false;
               yield break;
             }
           }
@@ -1390,7 +1393,10 @@ namespace WelteNix
         {
           posX = mDrawComponent.PosX;
           posY = mDrawComponent.PosY;
-          texAnimNo = mDrawComponent.TexAnimNo;
+          if (mDrawComponent.TexAnimNo != mAnimNo)
+          {
+            texAnimNo = mDrawComponent.TexAnimNo;
+          }
           resultPri += mDrawComponent.Pri;
           colorR = mDrawComponent.ColorR;
           colorG = mDrawComponent.ColorG;
