@@ -134,7 +134,7 @@ namespace WelteNix
                     GameObject obj = GmMain.cameraObject[(int)layer];
                     mCamera = obj != null ? obj.GetComponent<Camera>() : null;
                     // The camera for a layer is switched on as soon as a label moves onto it.
-                    if (!mCamera.enabled)
+                    if (mCamera != null && !mCamera.enabled)
                     {
                         GmMain.LayerCameraEnable(layer, true);
                     }
@@ -268,7 +268,7 @@ namespace WelteNix
 
                 GameObject obj = GmMain.cameraObject[(int)layer];
                 mCamera = obj != null ? obj.GetComponent<Camera>() : null;
-                if (!mCamera.enabled)
+                if (mCamera != null && !mCamera.enabled)
                 {
                     mCamera.enabled = true;
                 }
@@ -281,6 +281,7 @@ namespace WelteNix
         public void setCharacterSize(int size)
         {
             mSize = size;
+            if (mPrefab == null) return;
 
                 UnityEngine.TextMesh tm;
                 UnityEngine.TextMesh tm2=null;
