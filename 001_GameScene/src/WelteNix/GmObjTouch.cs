@@ -125,7 +125,7 @@ namespace WelteNix
 		/// </summary>
 		public override void OnTouchBegan (float x, float y,GmObjDraw touchObj)
 		{
-			base.OnLongTouch (x,y, this);
+			base.OnTouchBegan (x,y, this);
 			if (!touchEnable) {
 				return;
 			} else if (Clipping(x,y)) {
