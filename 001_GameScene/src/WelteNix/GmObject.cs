@@ -219,14 +219,18 @@ namespace WelteNix {
 
 		public void	ReleaseObjectAll( System.Func<GmObject, bool> expression )
 		{
+			ArrayList keep = new ArrayList();
 			for( int i=0; i<mObjectArray.Count; i++ ){
 				GmObject obj = mObjectArray[i] as GmObject;
 				if( expression(obj) ){
 					obj.OnRelease();
+				} else {
+					keep.Add(obj);
 				}
 			}
 			
 			mObjectArray.Clear();
+			mObjectArray.AddRange(keep);
 		}
 
 		/// <summary>
