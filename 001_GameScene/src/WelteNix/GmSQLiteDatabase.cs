@@ -352,6 +352,9 @@ public class GmSQLiteDatabase
 						return;
 					}
 				}
+				else{
+					mOpenCount = 0;
+				}
 				if(mIsTrans == true)
 				{
 					if(force == true){
@@ -1021,7 +1024,7 @@ public class GmSQLiteDatabase
 			ArrayList retMax = Command (sqlStr,false,SelectResultReader,null);
 			
 			// 抜き出したMAXの値でもう一度検索
-			if(retMax.ToArray().Length <= 0){
+			if(retMax == null || retMax.ToArray().Length <= 0){
 				return null;
 			}
 			
