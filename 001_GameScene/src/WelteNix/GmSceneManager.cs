@@ -329,7 +329,9 @@ namespace WelteNix {
 				GmDefine.MASTER_UPDATE_FALG = true;
 
 				//シーン状態の記憶
-				m_PrevUpdateState = sceneState;
+				if (sceneState != SCENE_STATE.SERVER_APP_UPDATE_ERROR) {
+					m_PrevUpdateState = sceneState;
+				}
 				m_StateNext = SCENE_STATE.SERVER_APP_UPDATE;
 				Debug.LogWarning ("更新");
 				Debug.LogWarning ("m_isfirst="+m_isfirst);
