@@ -149,6 +149,7 @@ namespace WelteNix{
 				// クラス名から取得
 				if (mClassName != null && mClassName.Length > 0) {
 					t = Type.GetType(mClassName);
+					if (t == null) return;
 					t2 = null;
 				} else {
 					return;
@@ -207,7 +208,7 @@ namespace WelteNix{
 
                         } else {
                             // 破棄
-                            for (int i = 0; i < ary.Length; i++) {
+                            for (int i = 0; ary != null && i < ary.Length; i++) {
                                 ary[i] = 0;
                             }
                             fi.SetValue(t2, null);
@@ -238,7 +239,7 @@ namespace WelteNix{
 							fi.SetValue(t2, ary);
 						} else {
 							// 破棄
-							for (int i = 0; i < ary.Length; i++) {
+							for (int i = 0; ary != null && i < ary.Length; i++) {
 								ary[i] = null;
 							}
 							fi.SetValue(t2, null);
