@@ -160,7 +160,23 @@ namespace WelteNix
 				isError = true;
 				yield break;
 			}
-			returnObject = Load( correctionData.ToString(), callbackObject, groupID );
+			bool parsed = true;
+			try
+			{
+				returnObject = Load( correctionData.ToString(), callbackObject, groupID );
+			}
+			catch( XmlException e )
+			{
+				Debug.Log( e.Message );
+				parsed = false;
+			}
+			if( !parsed )
+			{
+				loadFileCount--;
+				error = true;
+				isError = true;
+				yield break;
+			}
 			isLoad = true;
 
 			loadFileCount--;
@@ -400,6 +416,7 @@ namespace WelteNix
 					if(type == null)
 					{
 						Debug.Log("class["+tStr+"]は見つかりませんでした");
+						return defaultValue;
 					}
 					src = classStr;
 					// In the qualified form the member is read with a null target, so only static
@@ -731,7 +748,7 @@ namespace WelteNix
 				{
 					if(src.CompareTo("GroupID") == 0)
 					{
-						return gGroupID;
+						return (float)gGroupID;
 					}
 					float v = 0.0f;
 					float.TryParse(src,out v);
