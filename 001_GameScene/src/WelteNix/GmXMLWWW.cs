@@ -233,11 +233,12 @@ namespace WelteNix
                     case COMMAND.POST: CloseGETorPost(true); break;
                 }
 
-                // In JSON mode only the JSON state is dropped here. mCommand keeps its value.
+                // In JSON mode only the JSON state and mCommand are reset here.
                 if (mIsJSON)
                 {
                     mIsJSON = false;
                     mJsonData = null;
+                    mCommand = COMMAND.NONE;
                 }
                 else
                 {
@@ -604,15 +605,22 @@ namespace WelteNix
             JsonData workData = new JsonData();
             workData.SetJsonType(JsonType.Array);
 
-            // Arrays of reference types are handled as object[] through array covariance. Every
-            // other array is taken as int[].
+            // Arrays of reference types are handled as object[] through array covariance. An
+            // int[] is sent as numbers, and any other array as strings.
             object[] workArray = paramObj as object[];
             if (workArray == null)
             {
                 int[] intWorkArray = paramObj as int[];
+                if (intWorkArray == null)
+                {
+                    foreach (object val in (Array)paramObj)
+                    {
+                        workData.Add(Convert.ToString(val));
+                    }
+                }
 
                 int i;
-                int max = intWorkArray.Length;
+                int max = (intWorkArray != null) ? intWorkArray.Length : 0;
                 for (i = 0; i < max; i++)
                 {
                     // int[] elements are sent as JSON numbers.
