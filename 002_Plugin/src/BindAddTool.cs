@@ -2,9 +2,8 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 
 /// <summary>
-/// Static wrappers over native iOS functions linked into the app binary. Every wrapper skips the
-/// native call only when running in the macOS editor, so the Windows editor would still try to call
-/// them.
+/// Static wrappers over native iOS functions linked into the app binary. Every wrapper makes the
+/// native call only when running as an iOS player and skips it everywhere else.
 /// </summary>
 public class BindAddTool
 {
@@ -71,7 +70,7 @@ public class BindAddTool
 
 	public static void RegisterAppIdForOtherApp(string myAppId)
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_RegisterAppIdForOtherApp(myAppId);
 		}
 	}
@@ -82,10 +81,10 @@ public class BindAddTool
 	/// </summary>
 	public static int IsOtherAppId(string installedAppId,string appList,string bundleIdList)
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 		return _IsOtherAppId(installedAppId);
 		}else{
-		// In the editor this reports 1 for any input, not a value obtained from the device.
+		// Off iOS this reports 1 for any input, not a value obtained from the device.
 		return 1;
 		}
 	}
@@ -94,14 +93,14 @@ public class BindAddTool
 	{
 		// Logs on every call, including in the editor where the native call is skipped.
 		Debug.Log("ShowWebActivityShowWebActivityShowWebActivityShowWebActivityShowWebActivityShowWebActivity");
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_ShowWebActivity(urlString);
 		}
 	}
 
 	public static bool IsShowWebActivity()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			return _IsShowWebActivity();
 		} else {
 			return false;
@@ -110,10 +109,10 @@ public class BindAddTool
 
 	public static int IsShowCoraboBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			return _IsShowCoraboBanner();
 		} else {
-			// -1 is the editor-only result, distinct from whatever the native side returns on
+			// -1 is the off-iOS result, distinct from whatever the native side returns on
 			// device.
 			return -1;
 		}
@@ -121,7 +120,7 @@ public class BindAddTool
 
 	public static void HideCoraboBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_HideCoraboBanner();
 		}else{
 		}
@@ -129,7 +128,7 @@ public class BindAddTool
 
 	public static void ShowCoraboBanner(string customId)
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_ShowCoraboBanner(customId);
 		}else{
 		}
@@ -137,7 +136,7 @@ public class BindAddTool
 
 	public static void JumpToCoraboSite(int coraboKind,string customId)
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_JumpToCoraboSite(coraboKind,customId);
 		}else{
 		}
@@ -145,7 +144,7 @@ public class BindAddTool
 
 	public static void StartBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_StartBanner();
 		}else{
 		}
@@ -153,7 +152,7 @@ public class BindAddTool
 
 	public static void StopBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_StopBanner();
 		}else{
 		}
@@ -161,7 +160,7 @@ public class BindAddTool
 
 	public static void ResumeBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_ResumeBanner();
 		}else{
 		}
@@ -169,7 +168,7 @@ public class BindAddTool
 
 	public static void PauseBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_PauseBanner();
 		}else{
 		}
@@ -177,7 +176,7 @@ public class BindAddTool
 
 	public static void CopyText(string text)
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_CopyText(text);
 		}else{
 		}
@@ -185,7 +184,7 @@ public class BindAddTool
 
 	public static void InitializePrivateBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_InitializePrivateBanner();
 		}else{
 		}
@@ -196,7 +195,7 @@ public class BindAddTool
 	/// </summary>
 	public static void StartPrivateBanner(int bottomOffset,string customId)
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_StartPrivateBanner(bottomOffset,customId);
 		}else{
 		}
@@ -204,7 +203,7 @@ public class BindAddTool
 
 	public static void StopPrivateBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_StopPrivateBanner();
 		}else{
 		}
@@ -212,7 +211,7 @@ public class BindAddTool
 
 	public static void SendMail()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_SendMail();
 		}else{
 		}
@@ -220,7 +219,7 @@ public class BindAddTool
 
 	public static void PausePrivateBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_PausePrivateBanner();
 		}else{
 		}
@@ -228,7 +227,7 @@ public class BindAddTool
 
 	public static void ResumePrivateBanner()
 	{
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_ResumePrivateBanner();
 		}else{
 		}

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, LinuxPlayer = 13, Android = 11 }
+	public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, LinuxPlayer = 13, Android = 11 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
