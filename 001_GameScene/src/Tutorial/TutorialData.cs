@@ -69,7 +69,7 @@ namespace Tutorial
 		{
 			foreach(tutorialS data in m_data)
 			{
-				if(data.textid_string.Equals(textid))
+				if(string.Equals(data.textid_string, textid))
 				{
 					return data;
 				}
@@ -127,7 +127,7 @@ namespace Tutorial
 				doc.LoadXml(xml);
 				// Only direct children of the root named tutorialS become entries; other names are
 				// skipped.
-				foreach(XmlElement node in doc.DocumentElement)
+				foreach(XmlElement node in doc.DocumentElement.SelectNodes("*"))
 				{
 					string name = node.Name;
 					if(name.Equals("tutorialS"))
