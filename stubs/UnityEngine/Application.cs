@@ -167,7 +167,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// The folder set by the host, else the first "001_GameScene/Resources" above the working
+		/// The folder set by the host, else the first "Resources" above the working
 		/// folder or above the program.
 		internal static string Root
 		{
@@ -178,7 +178,7 @@ namespace UnityEngine
 				{
 					for(string d = start; d != null; d = Path.GetDirectoryName(d))
 					{
-						string r = Path.Combine(d, "001_GameScene", "Resources");
+						string r = Path.Combine(d, "Resources");
 						if(Directory.Exists(r)){ return root = r; }
 					}
 				}
