@@ -485,15 +485,12 @@ public partial class GameDocument
         int Exp = 0;
 
         // サーバでの計算式に近づけるバージョン
-        double asdf = 20 * System.Math.Pow(cardLevel * 100.0 / 98.0, 2.57) * 100000 / System.Math.Pow(100, 2.57);
-        // Multiplying by 10, adding 5 and then dividing with integer division rounds to the
-        // nearest whole unit when MAX_SALE_CARD is 10; with another divisor the result is simply
-        // truncated.
-        Exp = (int)(asdf * 10);
+        double formulaExp = 20 * System.Math.Pow(cardLevel * 100.0 / 98.0, 2.57) * 100000 / System.Math.Pow(100, 2.57);
+        // Multiplying by 10, adding 5 and then dividing by 10 with integer division rounds to the
+        // nearest whole unit.
+        Exp = (int)(formulaExp * 10);
         Exp += 5;
-        // Integer division truncates toward zero, so the +5 above only acts as rounding for a
-        // divisor of 10. A divisor of 0 would throw.
-        Exp /= GameDocument.MAX_SALE_CARD;
+        Exp /= 10;
         
         return Exp;
     }

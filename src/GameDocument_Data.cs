@@ -25,7 +25,7 @@ public partial class GameDocument
 			new { type = 6, id = 36, param1 = 45,				param2 = 25, param3 = 0 },
 			new { type = 6, id = 37, param1 = 45,				param2 = 50, param3 = 0 },
 			new { type = 6, id = 38, param1 = 45,				param2 = 75, param3 = 0 },
-			new { type = 7, id = 42, param1 = MAX_SALE_CARD,	param2 = 50, param3 = 0 },
+			new { type = 7, id = 42, param1 = 10,				param2 = 50, param3 = 0 },
 		};
 		
 		// At most one table row takes effect, since each id appears once. An id with no row leaves
@@ -891,8 +891,8 @@ public partial class GameDocument
 		// コストを満たすかぎり、積極的に高レアをつめる
 		public void autoSelectCard(int cardindex, int attribute, int capacity_level){
 			
-			// 1コスト > 5コスト > MAX_SALE_CARDコスト > 20コスト > 45コスト の順にアサインする
-			int[]			card_costs = new int[]{1, 5, MAX_SALE_CARD, 20, 45};	
+			// 1コスト > 5コスト > 10コスト > 20コスト > 45コスト の順にアサインする
+			int[]			card_costs = new int[]{1, 5, 10, 20, 45};	
 			
 			// capacity_level indexes card_costs and is lowered as the search backs off to cheaper
 			// tiers. The loop ends when it drops below 0.
@@ -973,7 +973,7 @@ public partial class GameDocument
 		// 空かどうかチェック(cardindex...0から開始)
 		public bool isEmptyCard(int cardindex, int attribute, int capacity_level){
 			// 1コスト > 5コスト > 20コスト > 45コスト の順にアサインする
-			int[]			card_costs = new int[]{1, 5, MAX_SALE_CARD, 20, 45};	
+			int[]			card_costs = new int[]{1, 5, 10, 20, 45};	
 			
 			if(cardindex < 0)						{	return false;	} 
 			if(cardindex >= card_serial_ids.Length)	{	return false;	} 
@@ -1001,8 +1001,8 @@ public partial class GameDocument
 			// デバッグ処理：キーロールオーバーチェック
 			Debug.LogWarning("自動編成　開始");
 			
-			// 1コスト > 5コスト > MAX_SALE_CARDコスト > 20コスト > 45コスト の順にアサインする
-			int[]			card_costs = new int[]{1, 5, MAX_SALE_CARD, 20, 45};
+			// 1コスト > 5コスト > 10コスト > 20コスト > 45コスト の順にアサインする
+			int[]			card_costs = new int[]{1, 5, 10, 20, 45};
 			
 			// Slot 0, the leader, is never reset or reassigned below. Only slots 1 to 4 are
 			// rebuilt.

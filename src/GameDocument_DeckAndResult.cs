@@ -296,7 +296,7 @@ public partial class GameDocument
 
 			case (int)eLEADER_SKILL_EFFECTTYPE.COUNTER_DAMAGE:
 			{
-				int rate = param1 / MAX_SALE_CARD;
+				int rate = param1 / 10;
 				double attackParam = param2/100.0;
 
 				int attackPower = card.atk;

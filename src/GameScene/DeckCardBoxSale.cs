@@ -114,7 +114,7 @@ namespace GameScene
 
             // Ten matches the ten serial slots read in _proc01 and _processSale and the ten
             // parameters sent to the server; raising it means changing all of those.
-            if (nowCheckCount >= 10)
+            if (nowCheckCount >= GameDocument.MAX_SALE_CARD)
             {
                 Debug.LogWarning("checkCount Over " + nowCheckCount);
                 return;
@@ -180,7 +180,7 @@ namespace GameScene
             base._proc01();
             if (isFirst == true)
             {
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < GameDocument.MAX_SALE_CARD; i++)
                 {
                     int serial = GameDocument.Doc.SaleCard_getCardSerial(i);
 
@@ -220,7 +220,7 @@ namespace GameScene
 
                         // All ten slots are copied, including empty ones, so the request always
                         // carries exactly ten values in slot order.
-                        for (int i = 0; i < 10; i++)
+                        for (int i = 0; i < GameDocument.MAX_SALE_CARD; i++)
                         {
                             int serial = GameDocument.Doc.SaleCard_getCardSerial(i);
                             switch (i)
@@ -358,7 +358,7 @@ namespace GameScene
             // The total restarts at zero each frame and sums the master-table price of every
             // filled slot; for example prices 300 and 500 give 800.
             m_sumMoney = 0;
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameDocument.MAX_SALE_CARD; i++)
             {
                 int serial = GameDocument.Doc.SaleCard_getCardSerial(i);
                 if (serial <= 0)
@@ -372,7 +372,7 @@ namespace GameScene
 
             int chkNum = GameDocument.Doc.SaleCard_getCheckCount();
             // The cash box shows total, checked count and the fixed cap of 10.
-            m_cashbox.setValue(m_sumMoney, chkNum, 10);
+            m_cashbox.setValue(m_sumMoney, chkNum, GameDocument.MAX_SALE_CARD);
 
         }
         #endregion
