@@ -583,30 +583,30 @@ public partial class GameDocument
     public void setLv(int lv)
     {
         this.m_Lv = lv;
-        // Level is capped at CARD_NUM, the same cap used for energy and max energy.
-        if (this.m_Lv >= CARD_NUM)
+        // Level is capped at 999, the same cap used for energy and max energy.
+        if (this.m_Lv >= 999)
         {
-            this.m_Lv = CARD_NUM;
+            this.m_Lv = 999;
         }
     }
 
     public void setEnergy(int energy)
     {
         this.m_energy = energy;
-        // Energy is capped at CARD_NUM but can still go above the stored max energy when that is
+        // Energy is capped at 999 but can still go above the stored max energy when that is
         // lower.
-        if (this.m_energy >= CARD_NUM)
+        if (this.m_energy >= 999)
         {
-            this.m_energy = CARD_NUM;
+            this.m_energy = 999;
         }
     }
 
     protected void setEnergyMax(int energyMax)
     {
         this.m_energyMax = energyMax;
-        if (this.m_energyMax >= CARD_NUM)
+        if (this.m_energyMax >= 999)
         {
-            this.m_energyMax = CARD_NUM;
+            this.m_energyMax = 999;
         }
     }
 
