@@ -284,8 +284,8 @@ namespace WelteNix
 			GmDefine.SCR_ASPECT_X = mAspectX =  GmDefine.SCR_W / size_w_h;
 			GmDefine.SCR_ASPECT_Y = mAspectY =  GmDefine.SCR_H /  size_w_h;
 
-			// Both operands are ints, so this is integer division. For example, a 1080-wide
-			// display with SCR_W 640 gives 1, not 1.6875.
+			// SCR_W and SCR_H are floats, so this is floating-point division. For example, a
+			// 1080-wide display with SCR_W 640 gives 1.6875.
 			GmDefine.SCR_RATE_X = UnityEngine.Screen.width / GmDefine.SCR_W;
 			GmDefine.SCR_RATE_Y = UnityEngine.Screen.height / GmDefine.SCR_H;
 
@@ -314,7 +314,7 @@ namespace WelteNix
             UnityEngine.Camera.main.orthographic = true;
             UnityEngine.Camera.main.near = 1.0f;
             UnityEngine.Camera.main.far = 264.0f;
-            // The orthographic size follows the clamped integer scale rate, not the pixel height.
+            // The orthographic size follows the clamped scale rate, not the pixel height.
             UnityEngine.Camera.main.orthographicSize = GmDefine.SCR_RATE_X;
             UnityEngine.Rect screenRect = GmDefine.CalcScreenFrame();
             UnityEngine.Camera.main.rect = screenRect;
