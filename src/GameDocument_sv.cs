@@ -483,7 +483,7 @@ class GameDocument_sv : GameDocument
 
         //ヌルがなければ終了
         //どこも復帰させていないので、カードIDもシリアルもどちらかが 0のものを カウントする。
-        int nullFieldCount = 0;
+        int validCardCount = 0;
         // This counts rows whose card id and serial are both nonzero. Rows with either value at 0
         // are skipped.
         for (int i = 0; cardfields != null && i < cardfields.Length; i++) {
@@ -495,12 +495,12 @@ class GameDocument_sv : GameDocument
                 continue;
             }
 
-            nullFieldCount++;
+            validCardCount++;
         }
 
         //Nullが存在していたら場修復する
-        if (nullFieldCount <= 1) {
-            Debug.LogWarning("ValidCardCount = " + nullFieldCount + "修復します");
+        if (validCardCount <= 1) {
+            Debug.LogWarning("ValidCardCount = " + validCardCount + "修復します");
             RestoreTblCard();
             cardfields = btl_card_field_table.Instance().GetDataAll();
         }
