@@ -102,7 +102,7 @@ namespace WelteNix
 		public void OnUpdate()
 		{
 			// Mouse input only counts on the WIN platform; elsewhere only touches start a press.
-			if(UnityEngine.Input.touchCount > 0 || ((int)GmDefine.TARGET_PRATFORM == (int)GmDefine.PRATFORM.WINDOWS && UnityEngine.Input.GetMouseButton(0))){
+			if(UnityEngine.Input.touchCount > 0 || (GmDefine.TARGET_PRATFORM == GmDefine.PRATFORM.WINDOWS && UnityEngine.Input.GetMouseButton(0))){
 
 				// 画面押されてたらちょっと時間を数える
 				if(mIsTouch == false){
@@ -110,14 +110,14 @@ namespace WelteNix
 					float posy = 0;
 					
 					if(UnityEngine.Input.touchCount == 0){
-						if((int)GmDefine.TARGET_PRATFORM == (int)GmDefine.PRATFORM.WINDOWS){
+						if(GmDefine.TARGET_PRATFORM == GmDefine.PRATFORM.WINDOWS){
 							posx = UnityEngine.Input.mousePosition.x;
 						}
 					}else{
 						posx = UnityEngine.Input.touches[0].position.x;
 					}
 					if(UnityEngine.Input.touchCount == 0){
-						if((int)GmDefine.TARGET_PRATFORM == (int)GmDefine.PRATFORM.WINDOWS){
+						if(GmDefine.TARGET_PRATFORM == GmDefine.PRATFORM.WINDOWS){
 							posy = UnityEngine.Input.mousePosition.y;
 						}
 					}else{
@@ -202,14 +202,14 @@ namespace WelteNix
 
 			// 座標更新
 			if(UnityEngine.Input.touchCount == 0){
-				if((int)GmDefine.TARGET_PRATFORM == (int)GmDefine.PRATFORM.WINDOWS){
+				if(GmDefine.TARGET_PRATFORM == GmDefine.PRATFORM.WINDOWS){
 					posx1 = UnityEngine.Input.mousePosition.x;
 				}
 			}else{
 				posx1 = UnityEngine.Input.touches[0].position.x;
 			}
 			if(UnityEngine.Input.touchCount == 0){
-				if((int)GmDefine.TARGET_PRATFORM == (int)GmDefine.PRATFORM.WINDOWS){
+				if(GmDefine.TARGET_PRATFORM == GmDefine.PRATFORM.WINDOWS){
 					posy1 = UnityEngine.Input.mousePosition.y;
 				}
 			}else{
