@@ -88,9 +88,7 @@ namespace WelteNix
                 }
                 else
                 {
-                    var keyboard = mKeyboard;
-                    string newText = inputString;
-                    SetText(newText);
+                    SetText(inputString);
                 }
                 
             }
