@@ -160,7 +160,6 @@ namespace WelteNix
 				isError = true;
 				yield break;
 			}
-			bool parsed = true;
 			try
 			{
 				returnObject = Load( correctionData.ToString(), callbackObject, groupID );
@@ -168,10 +167,6 @@ namespace WelteNix
 			catch( XmlException e )
 			{
 				Debug.Log( e.Message );
-				parsed = false;
-			}
-			if( !parsed )
-			{
 				loadFileCount--;
 				error = true;
 				isError = true;
