@@ -410,12 +410,11 @@ namespace GameScene
 				GameDocument.Doc.BatData_setPlayerHPMax( hpTot );
 				GameDocument.Doc.BatData_setPlayerHP( hpTot );
 
-				// The scene changes to battle only when BGM is playing. With no current BGM,
-				// nextScene is left unset here.
+				// The scene changes to battle whether or not BGM is playing; a playing BGM fades out.
 				if( GmMain.GetSceneManager().currentBgm != null ){
 					GmMain.GetSceneManager().currentBgm.FadeOut(0.5f);
-					this.nextScene = "SCENE_BATTLE";
 				}
+				this.nextScene = "SCENE_BATTLE";
 
 				// チュートリアル2
 				if(Tutorial.TutorialSave.Instance.isTutorial( Tutorial.TUTORIAL_PHASE.QUEST_SELECT_2 ) ){
