@@ -191,7 +191,7 @@ namespace WelteNix
                             // The flag is reset before BeginWrite; the callback sets it on a
                             // thread-pool thread, and this coroutine polls it every frame.
                             mIsAsyncFileStream = false;
-                            fs.BeginWrite(assetBundleWWW.bytes, 0, length, new AsyncCallback(FileStreamAsyncCallback), fs);
+                            IAsyncResult writeResult = fs.BeginWrite(assetBundleWWW.bytes, 0, length, new AsyncCallback(FileStreamAsyncCallback), fs);
 
                             while (true) 
                             {
@@ -200,6 +200,24 @@ namespace WelteNix
                                     break;
                                 }
                                 yield return 0;
+                            }
+                            try
+                            {
+                                fs.EndWrite(writeResult);
+                            }
+                            catch (IOException e)
+                            {
+                                // A failed save ends as a failed download does, and the partial file
+                                // is deleted so that it is not read as the bundle next time.
+                                fs.Close();
+                                System.IO.File.Delete(path);
+                                if (_assetBundle != null) _assetBundle.Unload(false);
+                                isError = true;
+                                errorMessage = e.Message;
+                                this.assetBundle = null;
+                                this.isDownload = false;
+                                GmAssetBundleManager.gIsDownloadCount--;
+                                yield break;
                             }
                             Debug.Log("Assetbundle FileStream Save End=" + _url);
 
@@ -242,7 +260,7 @@ namespace WelteNix
                     FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, (int)length, true);
                     
                     mIsAsyncFileStream = false;
-                    fs.BeginRead(bytes, 0, (int)length, new AsyncCallback(FileStreamAsyncCallback), fs);
+                    IAsyncResult readResult = fs.BeginRead(bytes, 0, (int)length, new AsyncCallback(FileStreamAsyncCallback), fs);
 
                     while (true) 
                     {
@@ -251,6 +269,18 @@ namespace WelteNix
                             break;
                         }
                         yield return 0;
+                    }
+                    try
+                    {
+                        fs.EndRead(readResult);
+                    }
+                    catch (IOException e)
+                    {
+                        // A failed read gives no bundle and is reported as an error.
+                        fs.Close();
+                        isError = true;
+                        errorMessage = e.Message;
+                        yield break;
                     }
 
                     GmAssetBundleManager.gTotalMemory += (int)length;
@@ -276,8 +306,8 @@ namespace WelteNix
 
                 // If every requester released the entry while it was loading, it is removed and
                 // unloaded here, because UnloadAssetBundle could not free a bundle that did not
-                // exist yet. isUnload is excluded because CheckAssetBundle has already handled
-                // that entry.
+                // exist yet. isUnload is excluded because CheckAssetBundle or a download-only
+                // UnloadAssetBundle has already handled that entry.
                 if (counter == 0 && !isUnload) 
                 {
                     GmAssetBundleManager.mDataDict.Remove(url);
@@ -293,8 +323,8 @@ namespace WelteNix
             }
 
             /// <summary>
-            /// Runs on a thread-pool thread. It only sets the flag; the stream is closed by the
-            /// coroutine.
+            /// Runs on a thread-pool thread. It only sets the flag; the coroutine ends the read or
+            /// write and closes the stream.
             /// </summary>
             private void FileStreamAsyncCallback(IAsyncResult ar)
             {
@@ -395,8 +425,10 @@ namespace WelteNix
                 }
 
                 // The data object is reset because the caller may still hold a reference to it.
+                // isUnload tells a download still running that the entry is already removed.
                 wData.counter = 0;
                 wData.url = null;
+                wData.isUnload = true;
                 wData.isDownload = false;
                 wData.isError = false;
                 wData.errorMessage = string.Empty;
