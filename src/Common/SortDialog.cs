@@ -64,11 +64,11 @@ namespace Common
 				{ 410.0f, 420.0f },
 			};
 			
-			// Only SupUser and MyCard create m_btn; for Friend it stays null and the loop below
-			// throws.
+			// Friend lists hold users as the helper list does, so Friend takes the SupUser buttons.
 			switch(sorttype)
 			{
 			case SortType.SupUser:
+			case SortType.Friend:
 				m_btn = new GmObjAnimButton[10];
 				m_btn[0] = m_lyt.FindObject( "play" )               as GmObjAnimButton;
 				m_btn[1] = m_lyt.FindObject( "entry" )              as GmObjAnimButton;
