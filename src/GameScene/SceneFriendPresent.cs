@@ -608,6 +608,7 @@ namespace GameScene
             
             m_toUserID = layout.FindObject("toUserID") as GmObjEditText;
             m_bonusID  = layout.FindObject("bonusID") as GmObjEditText;
+            m_installedAppID = layout.FindObject("installedAppID") as GmObjEditText;
 
 			m_toUserID.mIsForEdit = true;
             m_bonusID.mIsForEdit = true;
