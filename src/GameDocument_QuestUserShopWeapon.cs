@@ -1704,9 +1704,7 @@ public partial class GameDocument
     /// <returns>武器スキルのID</returns>
     public int BatData_getWeaponSkillID()
     {
-        // This returns the weapon ID, not an ID taken from weaponSkill, so callers get the same
-        // value as BatData_getWeaponID.
-        return m_batData.weapon.weaponID;
+        return m_batData.weapon.weaponSkill.skilleffectid;
     }
 
     /// <summary>

@@ -691,9 +691,9 @@ class GameDocument_sv : GameDocument
             int weaponSkillEffectParam4 = 0;
             int weaponSkillEffectParam5 = 0;
 
-            // The weapon skill row is found by the weapon id, and the effect row by the skill id.
-            // A missing row leaves zeros in the skill info.
-            mst_weapon_skill_data wdat = mst_weapon_skill_table.Instance().FindFromPrimaryKey(id);
+            // The weapon skill row is found by the weapon's skill id, and the effect row by the
+            // skill id. A missing row leaves zeros in the skill info.
+            mst_weapon_skill_data wdat = mst_weapon_skill_table.Instance().FindFromPrimaryKey(dt.WeaponSkillID);
             if (wdat != null)
             {
                 weaponSkillID = wdat.WeaponSkillID;
