@@ -140,6 +140,12 @@ namespace GameScene
 		{
 			base.OnRelease();
 			AdBannerObserver.HideBanner();
+			// A loading indicator left by a banner download still running goes with the screen.
+			if (indicator != null)
+			{
+				GmMain.GetBaseLayout().ReleaseObject(indicator);
+				indicator = null;
+			}
 		}
 
 		/// <summary>
