@@ -49,8 +49,7 @@ namespace Common
 				}
 			}
 			
-			// Main touch stays off until a close completes with a callback set; with no callback
-			// it is never turned back on.
+			// Main touch stays off until a close completes.
 			User.Main.GetLytMain().touchEnable = false;
 
 			baseLyt.AddObject (m_lyt);
@@ -135,9 +134,9 @@ namespace Common
 			// Release must follow the wait, because the animation is still reading m_lyt.
 			Release ();
 
+			User.Main.GetLytMain().touchEnable = true;
+			User.Main.getLytLower().touchEnable = true;
 			if (touchCallback != null) {
-				User.Main.GetLytMain().touchEnable = true;
-				User.Main.getLytLower().touchEnable = true;
 				touchCallback(no);
 			}
         }
