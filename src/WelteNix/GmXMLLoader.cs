@@ -727,8 +727,9 @@ namespace WelteNix
 			}
 			else
 			{
-				// The literal "GroupID" stands for the current group id in every type. Text that
-				// does not parse yields 0, 0.0f or false, not defaultValue.
+				// The literal "GroupID" stands for the current group id in every type (for BOOL,
+				// whether it is non-zero). Text that does not parse yields 0, 0.0f or false, not
+				// defaultValue.
 				if(analytype == ANALY_TYPE.INT)
 				{
 					if(src.CompareTo("GroupID") == 0)
@@ -753,7 +754,7 @@ namespace WelteNix
 				{
 					if(src.CompareTo("GroupID") == 0)
 					{
-						return gGroupID;
+						return gGroupID != 0;
 					}
 					bool v = false;
 					bool.TryParse(src,out v);
